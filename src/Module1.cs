@@ -29,178 +29,181 @@ internal partial class Module1
     internal static b.ej currentDomain;
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.v* awf(std.v* self, std.v* other);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void awg(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* awh(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.av* awi(std.av* self, std.av* other);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.bb* awj(std.bb* self, std.bb* other);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void delete(void* memory);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void awk(void* memory);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.exception* awl(std.exception* self, std.exception* other);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void awm(std.exception* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", EntryPoint = "awf", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.v* awf(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", EntryPoint = "awf_text", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.v* awf(std.v* self, sbyte* text);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* @new(ulong size);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int __CxxQueryExceptionSize();
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int __CxxDetectRethrow(void* exceptionPointers);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void __CxxUnregisterExceptionObject(void* storage, int rethrow);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int __CxxExceptionFilter(void* exception, void* type, int adjectives, void* buffer);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void _invalid_parameter_noinfo();
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int __CxxRegisterExceptionObject(void* exceptionPointers, void* storage);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.exception* awl(std.exception* self, sbyte** message);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.exception* awl(std.exception* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe ulong awn(std.v* self, sbyte* text, ulong offset);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SetupSetPlatformPathOverrideA(sbyte* platform);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.v* awo(std.v* self, sbyte character);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.cv* awp(std.v* self, std.cv* result);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.cv* awq(std.v* self, std.cv* result);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     public static extern unsafe bool awr(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int memmove_s(void* destination, ulong destinationSize, void* source, ulong count);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* __RTtypeid(void* instance);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     public static extern unsafe bool aws(type_info* self, type_info* other);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void awt(std.df* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.aq* awu(std.aq* self, uint flags);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.df* awv(std.df* self, int mode, int protection);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.v* aww(std.df* self, std.v* result);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe ulong awx(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void awy(std.v* self, ulong count);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* memset(void* destination, int value, ulong count);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int memcmp(void* first, void* second, ulong count);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.v* awz(std.v* self, sbyte* text);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.dp* awp(std.v* self, std.dp* result);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.dp* awq(std.v* self, std.dp* result);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_encrypt(uint handle, void* buffer, uint length);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_get_version(uint* majorVersion, uint* minorVersion, uint* buildServer, uint* buildNumber, void* vendorCode);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_detach(sbyte* action, sbyte* scope, void* vendorCode, sbyte* recipient, sbyte** v2c);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -210,61 +213,72 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_get_rtc(uint handle, ulong* time);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_write(uint handle, uint fileId, uint offset, uint length, void* buffer);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_login(uint featureId, void* vendorCode, uint* handle);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_update(sbyte* updateData, sbyte** acknowledge);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_get_info(sbyte* scope, sbyte* format, void* vendorCode, sbyte** info);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_legacy_encrypt(uint handle, void* buffer, uint length);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int hasp_legacy_set_idletime(uint handle, ushort idleTime);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_legacy_decrypt(uint handle, void* buffer, uint length);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_decrypt(uint handle, void* buffer, uint length);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int hasp_logout(uint handle);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int hasp_legacy_set_rtc(uint handle, ulong newTime);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_login_scope(uint featureId, sbyte* scope, void* vendorCode, uint* handle);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_read(uint handle, uint fileId, uint offset, uint length, void* buffer);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_get_sessioninfo(uint handle, sbyte* format, sbyte** info);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void hasp_free(sbyte* info);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void EnterCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void LeaveCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void InitializeCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -274,78 +288,80 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int hasp_datetime_to_hasptime(uint day, uint month, uint year, uint hour, uint minute, uint second, ulong* time);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe std.v* awo(std.v* self, sbyte* text);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe ulong axa(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void axb(std.v* self, ulong capacity);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* axc(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* _getFiberPtrId();
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void _amsg_exit(int code);
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void __security_init_cookie();
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void Sleep(uint milliseconds);
+    public static void axd(string message, Exception innerException)
+    {
+        throw new b.ModuleLoadException(message, innerException);
+    }
+    public static void axd(string message)
+    {
+        throw new b.ModuleLoadException(message);
+    }
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void axd(string message, Exception innerException);
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void axd(string message);
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void axe();
+    public static void axf(Exception innerException, Exception nestedException)
+    {
+        // Both failures are kept: the one that started the cleanup and the one raised inside it.
+        throw new b.ModuleLoadException("The C++ module failed to load, and a nested failure followed during its cleanup.\n", innerException, nestedException);
+    }
+    public static void axg(EventHandler handler)
+    {
+        AppDomain.CurrentDomain.DomainUnload += handler;
+        AppDomain.CurrentDomain.ProcessExit += handler;
+    }
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void axf(Exception innerException, Exception nestedException);
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-    [SuppressUnmanagedCodeSecurity]
-    public static extern void axg(EventHandler handler);
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void _cexit();
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* exceptionPointers);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void terminate();
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* _encode_pointer(void* pointer);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* _decode_pointer(void* pointer);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* _encoded_null();
 
@@ -2123,7 +2139,7 @@ internal partial class Module1
         bool result = false;
         // The initializer runs only when the check passes. The result tells the caller whether it
         // ran.
-        if (avq())
+        if (CanInitializeManaged())
         {
             avr();
             result = true;
@@ -2137,9 +2153,9 @@ internal partial class Module1
     {
         bool result = false;
         // The terminator is guarded the same way as the initializer.
-        if (avq())
+        if (CanInitializeManaged())
         {
-            avs();
+            ave();
             result = true;
         }
         return result;

@@ -1,0 +1,325 @@
+using System.Runtime.InteropServices;
+
+// Byte vectors (std.co), entry vectors (std.dw) and their iterators. A vector is +8 first, +16 last
+// and +24 end of storage; an iterator is +0 owning container and +8 element pointer.
+internal partial class Module1
+{
+    internal static unsafe ulong agb(std.co* self)
+    {
+        ulong result = (ulong)(*(byte**)((byte*)self + 16) - *(byte**)((byte*)self + 8));
+        return result;
+    }
+
+    internal static unsafe byte* agc(std.co* self, ulong _Pos)
+    {
+        byte* result = *(byte**)((byte*)self + 8) + _Pos;
+        return result;
+    }
+
+    internal static unsafe void agd(std.co* self)
+    {
+        byte* first = *(byte**)((byte*)self + 8);
+        // A zeroed vector owns no storage, so there is nothing to destroy or free.
+        if (first != null)
+        {
+            VectorDestroyRange(self, first, *(byte**)((byte*)self + 16));
+            AllocatorDeallocate((std.cp*)self, first, (ulong)(*(byte**)((byte*)self + 24) - first));
+        }
+        *(long*)((byte*)self + 8) = 0L;
+        *(long*)((byte*)self + 16) = 0L;
+        *(long*)((byte*)self + 24) = 0L;
+    }
+
+    internal static unsafe void agk(byte* _First, byte* _Last, std.cp* _Al)
+    {
+        DestroyRangeScalar(_First, _Last, _Al, ScalarPtrCategory(&_First, &_Last));
+    }
+
+    internal static unsafe byte* agy(ulong _Count, long hint)
+    {
+        byte* result = (byte*)@new(_Count);
+        return result;
+    }
+
+    internal static unsafe void aha(byte* _First, ulong _Count, byte* _Val)
+    {
+        memset(_First, *_Val, _Count);
+    }
+
+    internal static unsafe void amx(std.co* self, ulong _Newsize, byte _Val)
+    {
+        std._Range_checked_iterator_tag rangeTag;
+        byte* first = *(byte**)((byte*)self + 8);
+        byte* last = *(byte**)((byte*)self + 16);
+        ulong size = agb(self);
+        if (_Newsize < size)
+        {
+            // Shrinking keeps the prefix and the storage.
+            VectorDestroyRange(self, first + _Newsize, last);
+            *(byte**)((byte*)self + 16) = first + _Newsize;
+        }
+        else if (size < _Newsize)
+        {
+            ulong capacity = (ulong)(*(byte**)((byte*)self + 24) - first);
+            if (capacity < _Newsize)
+            {
+                // The old bytes move to new storage before the old storage is freed.
+                ulong grown = VectorGrowth(capacity, _Newsize, VectorMaxSize(self));
+                byte* storage = AllocatorAllocate((std.cp*)self, grown);
+                UninitMove(first, last, storage, (std.cp*)self, MoveCategory(&storage), rangeTag);
+                if (first != null)
+                {
+                    VectorDestroyRange(self, first, last);
+                    AllocatorDeallocate((std.cp*)self, first, capacity);
+                }
+                first = storage;
+                *(byte**)((byte*)self + 8) = storage;
+                *(byte**)((byte*)self + 24) = storage + grown;
+            }
+            byte* fill = first + size;
+            UninitFillN(fill, _Newsize - size, &_Val, (std.cp*)self, ScalarPtrCategory(&fill, &fill), rangeTag);
+            *(byte**)((byte*)self + 16) = first + _Newsize;
+        }
+    }
+
+    internal static ulong VectorGrowth(ulong capacity, ulong needed, ulong maxSize)
+    {
+        // Storage grows by half again, unless that passes the allocator's maximum, and never below
+        // what is needed.
+        ulong grown = maxSize - capacity / 2ul < capacity ? 0ul : capacity + capacity / 2ul;
+        ulong result = grown < needed ? needed : grown;
+        return result;
+    }
+
+    internal static unsafe std.cu* ahq(std.cu* self, std.co* _Cont)
+    {
+        OutitConstruct((std._Outit*)self);
+        *(std.co**)((byte*)self + 8) = _Cont;
+        return self;
+    }
+
+    internal static unsafe std.cz* aik(std.cz* self, byte* _Ptr, std._Container_base* _Pvector)
+    {
+        RanitConstruct((std.da*)self);
+        *(std._Container_base**)self = _Pvector;
+        *(byte**)((byte*)self + 8) = _Ptr;
+        return self;
+    }
+
+    internal static unsafe long ail(std.cz* self, std.cz* _Right)
+    {
+        long result = *(byte**)((byte*)self + 8) - *(byte**)((byte*)_Right + 8);
+        return result;
+    }
+
+    internal static unsafe std.cz* ain(std.cz* self, long _Off)
+    {
+        *(byte**)((byte*)self + 8) += _Off;
+        return self;
+    }
+
+    internal static unsafe byte* ale(std.cz* self)
+    {
+        byte* result = *(byte**)((byte*)self + 8);
+        return result;
+    }
+
+    internal static unsafe std.cz* alf(std.cz* self)
+    {
+        ain(self, 1L);
+        return self;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool alg(std.cz* self, std.cz* _Right)
+    {
+        bool result = ale(self) == ale(_Right);
+        return result;
+    }
+
+    internal static unsafe byte* att(std.cw* _It)
+    {
+        byte* result = ale((std.cz*)_It);
+        return result;
+    }
+
+    internal static unsafe byte* ait(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
+    {
+        ulong count = (ulong)(_Last - _First);
+        // The destination is raw storage sized for the range.
+        memmove_s(_Dest, count, _First, count);
+        byte* result = _Dest + count;
+        return result;
+    }
+
+    internal static unsafe byte* aja(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
+    {
+        // Bytes are moved by copying them.
+        byte* result = ait(_First, _Last, _Dest, _Al);
+        return result;
+    }
+
+    internal static unsafe byte* atq(std.cw _First, std.cw _Last, byte* _Dest, std.cp* _Al)
+    {
+        byte* result = ait(att(&_First), att(&_Last), _Dest, _Al);
+        return result;
+    }
+
+    internal static unsafe sbyte* ais(std.cv* _It)
+    {
+        sbyte* result = *(sbyte**)((byte*)_It + 8);
+        return result;
+    }
+
+    internal static unsafe sbyte* ani(std.dp* _It)
+    {
+        sbyte* result = *(sbyte**)((byte*)_It + 8);
+        return result;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool atn(std.cv* self, std.cv* _Right)
+    {
+        bool result = ais(self) == ais(_Right);
+        return result;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ato(std.cv* self, std.cv* _Right)
+    {
+        bool result = ais(self) < ais(_Right);
+        return result;
+    }
+
+    internal static unsafe void aqs(std.dw* self)
+    {
+        ChaspMapEntry* first = *(ChaspMapEntry**)((byte*)self + 8);
+        if (first != null)
+        {
+            EntryVectorDestroyRange(self, first, *(ChaspMapEntry**)((byte*)self + 16));
+            EntryAllocatorDeallocate((std.dy*)self, first, (ulong)(*(ChaspMapEntry**)((byte*)self + 24) - first));
+        }
+        *(long*)((byte*)self + 8) = 0L;
+        *(long*)((byte*)self + 16) = 0L;
+        *(long*)((byte*)self + 24) = 0L;
+    }
+
+    internal static unsafe void aro(ChaspMapEntry* _First, ChaspMapEntry* _Last, std.dy* _Al)
+    {
+        for (; _First != _Last; _First++)
+        {
+            EntryAllocatorDestroy(_Al, _First);
+        }
+    }
+
+    internal static unsafe ChaspMapEntry* arq(ulong _Count, long hint)
+    {
+        ChaspMapEntry* result = (ChaspMapEntry*)@new(_Count * (ulong)sizeof(ChaspMapEntry));
+        return result;
+    }
+
+    internal static unsafe std.dx* arg(std.dx* self, ChaspMapEntry* _Ptr, std._Container_base* _Pvector)
+    {
+        EntryRanitConstruct((std.eb*)self);
+        *(std._Container_base**)self = _Pvector;
+        *(ChaspMapEntry**)((byte*)self + 8) = _Ptr;
+        return self;
+    }
+
+    internal static unsafe ChaspMapEntry* arh(std.dx* self)
+    {
+        ChaspMapEntry* result = *(ChaspMapEntry**)((byte*)self + 8);
+        return result;
+    }
+
+    internal static unsafe std.dx* ari(std.dx* self)
+    {
+        arm(self, 1L);
+        return self;
+    }
+
+    internal static unsafe long arl(std.dx* self, std.dx* _Right)
+    {
+        long result = arh(self) - arh(_Right);
+        return result;
+    }
+
+    internal static unsafe std.dx* arm(std.dx* self, long _Off)
+    {
+        *(ChaspMapEntry**)((byte*)self + 8) += _Off;
+        return self;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool arb(std.dx* self, std.dx* _Right)
+    {
+        bool result = arh(self) == arh(_Right);
+        return result;
+    }
+
+    internal static unsafe ChaspMapEntry* aso(std.dv* _It)
+    {
+        ChaspMapEntry* result = arh((std.dx*)_It);
+        return result;
+    }
+
+    internal static unsafe void asi(ChaspMapEntry* _Ptr, ChaspMapEntry* _Val)
+    {
+        *(long*)_Ptr = *(long*)_Val;
+        *(long*)((byte*)_Ptr + 8) = *(long*)((byte*)_Val + 8);
+    }
+
+    internal static unsafe ChaspMapEntry* aru(std.dv _First, std.dv _Last, ChaspMapEntry* _Ptr, std.dy* _Al)
+    {
+        for (; EntryConstIteratorNotEqual((std.dx*)&_First, (std.dx*)&_Last); EntryIteratorIncrement(&_First), _Ptr++)
+        {
+            EntryAllocatorConstructValue(_Al, _Ptr, EntryIteratorDereference(&_First));
+        }
+        return _Ptr;
+    }
+
+    internal static unsafe ChaspMapEntry* arx(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
+    {
+        std._Range_checked_iterator_tag rangeTag;
+        ChaspMapEntry* result = UninitMove(_First, _Last, _Dest, _Al, MoveCategory(&_Dest), rangeTag);
+        return result;
+    }
+
+    internal static unsafe ChaspMapEntry* asm(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
+    {
+        for (; _First != _Last; _First++, _Dest++)
+        {
+            EntryAllocatorConstructValue(_Al, _Dest, _First);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe void EntryVectorPushBack(std.dw* self, ChaspMapEntry* _Val)
+    {
+        ChaspMapEntry* first = *(ChaspMapEntry**)((byte*)self + 8);
+        ChaspMapEntry* last = *(ChaspMapEntry**)((byte*)self + 16);
+        if (last == *(ChaspMapEntry**)((byte*)self + 24))
+        {
+            ulong capacity = (ulong)(last - first);
+            ulong grown = VectorGrowth(capacity, capacity + 1ul, EntryVectorMaxSize(self));
+            ChaspMapEntry* storage = EntryAllocatorAllocate((std.dy*)self, grown);
+            // The new entry is built before the old storage goes, since it may be one of the old
+            // entries.
+            EntryAllocatorConstructValue((std.dy*)self, storage + capacity, _Val);
+            EntryVectorUninitMove(self, first, last, storage);
+            if (first != null)
+            {
+                EntryVectorDestroyRange(self, first, last);
+                EntryAllocatorDeallocate((std.dy*)self, first, capacity);
+            }
+            last = storage + capacity;
+            *(ChaspMapEntry**)((byte*)self + 8) = storage;
+            *(ChaspMapEntry**)((byte*)self + 24) = storage + grown;
+        }
+        else
+        {
+            EntryAllocatorConstructValue((std.dy*)self, last, _Val);
+        }
+        *(ChaspMapEntry**)((byte*)self + 16) = last + 1;
+    }
+}
