@@ -109,9 +109,10 @@ internal partial class Module1
     internal static unsafe uint apn(ChaspMapImpl* self, ChaspImpl* pKey)
     {
         uint result = 0u;
-        for (uint slot = 1u; MapEntryAt(self, slot) != null && result == 0u; slot++)
+        ChaspMapEntry* entry;
+        for (uint slot = 1u; result == 0u && (entry = MapEntryAt(self, slot)) != null; slot++)
         {
-            if (*(ChaspImpl**)((byte*)MapEntryAt(self, slot) + 8) == pKey)
+            if (*(ChaspImpl**)((byte*)entry + 8) == pKey)
             {
                 result = slot;
             }
