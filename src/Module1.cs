@@ -887,15 +887,15 @@ internal partial class Module1
         }
         else
         {
-            // 0x4000 and 0x8000 are mutually exclusive. Adding one of them drops it from the
-            // other's add mask and forces the other into the remove mask.
+            // 0x4000 and 0x8000 are mutually exclusive. Adding one of them drops the other from
+            // the add mask and forces the other into the remove mask.
             if (16384u == (ulAdd & 16384u))
             {
                 ulAdd = ulAdd & 4294934527u;
                 ulRemove = ulRemove | 32768u;
             }
-            // The same rule applies in the other direction. If both were requested, the later
-            // check wins, so 0x8000 stays set and 0x4000 is removed.
+            // The same rule applies in the other direction. If both were requested, the first
+            // check has already dropped 0x8000, so 0x4000 stays set and 0x8000 is removed.
             if (32768u == (ulAdd & 32768u))
             {
                 ulAdd = ulAdd & 4294950911u;
@@ -1848,8 +1848,8 @@ internal partial class Module1
             return true;
         }
         int result;
-        // When both reasons are set, managed initialization may proceed only if the DllMain reason
-        // is neither process attach (1) nor process detach (0).
+        // When only the DllMain reason is set, managed initialization may proceed only if it is
+        // neither process attach (1) nor process detach (0).
         if ((byte)((__native_dllmain_reason == 1u) ? 1 : 0) == 0 && (byte)((__native_dllmain_reason == 0u) ? 1 : 0) == 0)
         {
             result = 1;
