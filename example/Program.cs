@@ -26,10 +26,10 @@ internal static class Program
         std.v scope, format, text;
         fixed (byte* scopeText = Text("<scope />"), formatText = Text("<format />"))
         {
-            Module1.awf(&scope, (sbyte*)scopeText);
-            Module1.awf(&format, (sbyte*)formatText);
+            Module1.StringConstruct(&scope, (sbyte*)scopeText);
+            Module1.StringConstruct(&format, (sbyte*)formatText);
         }
-        Module1.awf(&text);
+        Module1.StringConstruct(&text);
 
         Report("login", Module1.LoginScope(&hasp, null, &scope));
 
@@ -39,15 +39,15 @@ internal static class Program
         Module1.VectorDestroy(&data);
 
         Report("info", Module1.GetInfo(&scope, &format, null, &text));
-        Console.WriteLine($"info text: \"{new string(Module1.awh(&text))}\"");
+        Console.WriteLine($"info text: \"{new string(Module1.StringCStr(&text))}\"");
 
         ChaspVersion version;
         Report("version", Module1.GetVersion(null, &version));
         Console.WriteLine($"version {Module1.VersionMajor(&version)}.{Module1.aua(&version)}, server {Module1.aub(&version)}, build {Module1.auc(&version)}");
 
-        Module1.awg(&text);
-        Module1.awg(&format);
-        Module1.awg(&scope);
+        Module1.StringDestruct(&text);
+        Module1.StringDestruct(&format);
+        Module1.StringDestruct(&scope);
         Module1.HaspDestruct(&hasp);
         return 0;
     }

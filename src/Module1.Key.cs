@@ -417,7 +417,7 @@ internal partial class Module1
     {
         ChaspInfo text;
         InfoConstruct(&text);
-        awy(info, 0ul);
+        StringResize(info, 0ul);
         int result = InfoCopy(GetInfoNative(pszQuery, pszFormat, vendorCode, &text), &text, info);
         return result;
     }
@@ -426,7 +426,7 @@ internal partial class Module1
     {
         ChaspInfo text;
         InfoConstruct(&text);
-        awy(v2c, 0ul);
+        StringResize(v2c, 0ul);
         int result = InfoCopy(DetachNative(pszAction, pszScope, vendorCode, pszRecipient, &text), &text, v2c);
         return result;
     }
@@ -435,7 +435,7 @@ internal partial class Module1
     {
         ChaspInfo text;
         InfoConstruct(&text);
-        awy(acknowledge, 0ul);
+        StringResize(acknowledge, 0ul);
         int result = InfoCopy(aok(pszUpdate, &text), &text, acknowledge);
         return result;
     }
@@ -445,7 +445,7 @@ internal partial class Module1
         // The runtime's text reaches the string only on success, and is released either way.
         if (Succeeded(status))
         {
-            awz(output, InfoGetString(text));
+            StringAssign(output, InfoGetString(text));
         }
         InfoDestruct(text);
         return status;

@@ -31,15 +31,15 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe std.v* awf(std.v* self, std.v* other);
+    public static extern unsafe std.v* StringConstruct(std.v* self, std.v* other);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void awg(std.v* self);
+    public static extern unsafe void StringDestruct(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe sbyte* awh(std.v* self);
+    public static extern unsafe sbyte* StringCStr(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
@@ -65,13 +65,13 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void awm(std.exception* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("native", EntryPoint = "awf", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", EntryPoint = "StringConstruct", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe std.v* awf(std.v* self);
+    public static extern unsafe std.v* StringConstruct(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("native", EntryPoint = "awf_text", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+    [DllImport("native", EntryPoint = "StringConstructFromText", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe std.v* awf(std.v* self, sbyte* text);
+    public static extern unsafe std.v* StringConstruct(std.v* self, sbyte* text);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
@@ -149,7 +149,7 @@ internal partial class Module1
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    public static extern unsafe bool aws(type_info* self, type_info* other);
+    public static extern unsafe bool TypeInfoEquals(type_info* self, type_info* other);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
@@ -169,11 +169,11 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe ulong awx(std.v* self);
+    public static extern unsafe ulong StringLength(std.v* self);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void awy(std.v* self, ulong count);
+    public static extern unsafe void StringResize(std.v* self, ulong count);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
@@ -185,7 +185,7 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
-    public static extern unsafe std.v* awz(std.v* self, sbyte* text);
+    public static extern unsafe std.v* StringAssign(std.v* self, sbyte* text);
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
@@ -317,11 +317,11 @@ internal partial class Module1
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void Sleep(uint milliseconds);
-    public static void axd(string message, Exception innerException)
+    public static void ThrowModuleLoadException(string message, Exception innerException)
     {
         throw new b.ModuleLoadException(message, innerException);
     }
-    public static void axd(string message)
+    public static void ThrowModuleLoadException(string message)
     {
         throw new b.ModuleLoadException(message);
     }
@@ -329,12 +329,12 @@ internal partial class Module1
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void axe();
-    public static void axf(Exception innerException, Exception nestedException)
+    public static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
     {
         // Both failures are kept: the one that started the cleanup and the one raised inside it.
         throw new b.ModuleLoadException("The C++ module failed to load, and a nested failure followed during its cleanup.\n", innerException, nestedException);
     }
-    public static void axg(EventHandler handler)
+    public static void AddUnloadHandler(EventHandler handler)
     {
         AppDomain.CurrentDomain.DomainUnload += handler;
         AppDomain.CurrentDomain.ProcessExit += handler;
@@ -699,7 +699,7 @@ internal partial class Module1
     {
         int matches;
         // The runtime type must match exactly. A derived type does not count as a match.
-        if (aws((type_info*)__RTtypeid(self), info))
+        if (TypeInfoEquals((type_info*)__RTtypeid(self), info))
         {
             matches = 1;
         }
@@ -928,7 +928,7 @@ internal partial class Module1
         int fits;
         // A string fits only if its length is at most 255 (MaxStringLength). The length is
         // compared as unsigned 64-bit values.
-        if ((uint)MaxStringLength() >= awx(@string))
+        if ((uint)MaxStringLength() >= StringLength(@string))
         {
             fits = 1;
         }
@@ -947,7 +947,7 @@ internal partial class Module1
         {
             // The size includes one byte for the terminator. For example, a 10-character string
             // gives 11, and a 255-character string gives 256.
-            size = (uint)(awx(@string) + 1ul);
+            size = (uint)(StringLength(@string) + 1ul);
         }
         else
         {
@@ -1115,25 +1115,25 @@ internal partial class Module1
 
     internal static unsafe int GetInfo(sbyte* pszQuery, std.v* format, void* vendorCode, std.v* info)
     {
-        int status = ama(pszQuery, awh(format), vendorCode, info);
+        int status = ama(pszQuery, StringCStr(format), vendorCode, info);
         return status;
     }
 
     internal static unsafe int GetInfo(std.v* query, sbyte* pszFormat, void* vendorCode, std.v* info)
     {
-        int status = ama(awh(query), pszFormat, vendorCode, info);
+        int status = ama(StringCStr(query), pszFormat, vendorCode, info);
         return status;
     }
 
     internal static unsafe int GetInfo(std.v* query, std.v* format, void* vendorCode, std.v* info)
     {
-        int status = ama(awh(query), awh(format), vendorCode, info);
+        int status = ama(StringCStr(query), StringCStr(format), vendorCode, info);
         return status;
     }
 
     internal static unsafe int Detach(std.v* action, std.v* scope, void* vendorCode, std.v* recipient, std.v* v2c)
     {
-        int status = amf(awh(action), awh(scope), vendorCode, awh(recipient), v2c);
+        int status = amf(StringCStr(action), StringCStr(scope), vendorCode, StringCStr(recipient), v2c);
         return status;
     }
 
@@ -1145,7 +1145,7 @@ internal partial class Module1
 
     internal static unsafe int LoginScope(Chasp* self, void* vendorCode, std.v* scope)
     {
-        int status = amo(self, vendorCode, awh(scope));
+        int status = amo(self, vendorCode, StringCStr(scope));
         return status;
     }
 
@@ -1157,7 +1157,7 @@ internal partial class Module1
 
     internal static unsafe int Update(std.v* update, std.v* acknowledge)
     {
-        int status = amu(awh(update), acknowledge);
+        int status = amu(StringCStr(update), acknowledge);
         return status;
     }
 
@@ -1945,7 +1945,7 @@ internal partial class Module1
         handle.Target = message;
         // OnDomainUnload is registered as the domain unload handler. It only acts once
         // exitCallbackRegistered is nonzero.
-        axg(new EventHandler(OnDomainUnload));
+        AddUnloadHandler(new EventHandler(OnDomainUnload));
     }
 
     internal static void InvokeAppExitCallback()
@@ -2015,13 +2015,13 @@ internal partial class Module1
         {
             // A failure during cleanup is reported together with the exception that triggered
             // cleanup, so the original cause is not lost.
-            axf(innerException, nestedException);
+            ThrowNestedModuleLoadException(innerException, nestedException);
         }
         catch
         {
             // A non-CLS exception carries no Exception object, so only the original inner
             // exception is passed on.
-            axf(innerException, null);
+            ThrowNestedModuleLoadException(innerException, null);
         }
     }
 
@@ -2062,7 +2062,7 @@ internal partial class Module1
             }
             // This reports the failure using the message stored at the start, wrapping the caught
             // exception.
-            axd(GcRootToString((ef*)self), exception);
+            ThrowModuleLoadException(GcRootToString((ef*)self), exception);
         }
         catch
         {
@@ -2072,7 +2072,7 @@ internal partial class Module1
             }
             // A non-CLS exception has no Exception object, so null is passed as the inner
             // exception.
-            axd(GcRootToString((ef*)self), null);
+            ThrowModuleLoadException(GcRootToString((ef*)self), null);
         }
     }
 

@@ -12,37 +12,37 @@ static_assert(sizeof(std::string) == 32, "std.v is 32 bytes");
 
 extern "C" {
 
-std::string *awf(std::string *self)
+std::string *StringConstruct(std::string *self)
 {
     return new (self) std::string();
 }
 
-std::string *awf_text(std::string *self, const char *text)
+std::string *StringConstructFromText(std::string *self, const char *text)
 {
     return new (self) std::string(text);
 }
 
-void awg(std::string *self)
+void StringDestruct(std::string *self)
 {
     self->~basic_string();
 }
 
-const char *awh(std::string *self)
+const char *StringCStr(std::string *self)
 {
     return self->c_str();
 }
 
-unsigned long awx(std::string *self)
+unsigned long StringLength(std::string *self)
 {
     return self->length();
 }
 
-void awy(std::string *self, unsigned long count)
+void StringResize(std::string *self, unsigned long count)
 {
     self->resize(count);
 }
 
-std::string *awz(std::string *self, const char *text)
+std::string *StringAssign(std::string *self, const char *text)
 {
     return &self->assign(text);
 }
@@ -106,7 +106,7 @@ void *__RTtypeid(void *instance)
     return *static_cast<void **>(instance);
 }
 
-bool aws(const void *self, const void *other)
+bool TypeInfoEquals(const void *self, const void *other)
 {
     return std::strcmp(*reinterpret_cast<char *const *>(static_cast<const char *>(self) + 8),
                        *reinterpret_cast<char *const *>(static_cast<const char *>(other) + 8)) == 0;

@@ -19,7 +19,7 @@ public unsafe class KeyTests
     {
         fixed (byte* bytes = Encoding.ASCII.GetBytes(value + "\0"))
         {
-            Module1.awf(text, (sbyte*)bytes);
+            Module1.StringConstruct(text, (sbyte*)bytes);
         }
     }
 
@@ -161,7 +161,7 @@ public unsafe class KeyTests
         Assert.Equal(HaspStatus.KeyNotFound, Module1.ToHaspStatus(Module1.LoginScope(&hasp, null, &scope)));
         Assert.Equal(7, Module1.amo(&hasp, null, null));
         Assert.Equal(0, *((byte*)Module1.MapGetKey(Handle(&hasp)) + 8));
-        Module1.awg(&scope);
+        Module1.StringDestruct(&scope);
         Module1.HaspDestruct(&hasp);
         Assert.Equal(500, Module1.amo(&hasp, null, null));
     }
@@ -207,14 +207,14 @@ public unsafe class KeyTests
     public void StringsFitAKeyFileUpTo255Characters()
     {
         std.v text;
-        Module1.awf(&text);
-        Module1.awy(&text, 255ul);
+        Module1.StringConstruct(&text);
+        Module1.StringResize(&text, 255ul);
         Assert.True(Module1.CanWriteString(&text));
         Assert.Equal(256u, Module1.GetStringSize(&text));
-        Module1.awy(&text, 256ul);
+        Module1.StringResize(&text, 256ul);
         Assert.False(Module1.CanWriteString(&text));
         Assert.Equal(0u, Module1.GetStringSize(&text));
-        Module1.awg(&text);
+        Module1.StringDestruct(&text);
     }
 
     [Fact]
@@ -224,7 +224,7 @@ public unsafe class KeyTests
         Text(&query, "<scope />");
         Text(&output, "earlier output");
         Assert.Equal(7, Module1.GetInfo(&query, &query, null, &output));
-        Assert.Equal(0ul, Module1.awx(&output));
+        Assert.Equal(0ul, Module1.StringLength(&output));
         Assert.Equal(501, Module1.GetInfo((sbyte*)null, &query, null, &output));
         Assert.Equal(501, Module1.GetInfo(&query, (sbyte*)null, null, &output));
         Assert.Equal(7, Module1.Detach(&query, &query, null, &query, &output));
@@ -232,14 +232,14 @@ public unsafe class KeyTests
 
         ChaspInfo info;
         Module1.InfoConstruct(&info);
-        Assert.Equal(501, Module1.GetInfoNative(Module1.awh(&query), null, null, &info));
-        Assert.Equal(501, Module1.DetachNative(Module1.awh(&query), Module1.awh(&query), null, null, &info));
+        Assert.Equal(501, Module1.GetInfoNative(Module1.StringCStr(&query), null, null, &info));
+        Assert.Equal(501, Module1.DetachNative(Module1.StringCStr(&query), Module1.StringCStr(&query), null, null, &info));
         Assert.Equal(501, Module1.Update((sbyte*)null, &info));
-        Assert.Equal(7, Module1.Update(Module1.awh(&query), &info));
+        Assert.Equal(7, Module1.Update(Module1.StringCStr(&query), &info));
         Assert.Equal(0ul, (ulong)Module1.InfoGetString(&info));
         Module1.InfoDestruct(&info);
-        Module1.awg(&query);
-        Module1.awg(&output);
+        Module1.StringDestruct(&query);
+        Module1.StringDestruct(&output);
     }
 
     [Fact]
