@@ -4,19 +4,19 @@ using System.Runtime.InteropServices;
 // and +24 end of storage; an iterator is +0 owning container and +8 element pointer.
 internal partial class Module1
 {
-    internal static unsafe ulong agb(std.co* self)
+    internal static unsafe ulong VectorSize(std.co* self)
     {
         ulong result = (ulong)(*(byte**)((byte*)self + 16) - *(byte**)((byte*)self + 8));
         return result;
     }
 
-    internal static unsafe byte* agc(std.co* self, ulong _Pos)
+    internal static unsafe byte* VectorAt(std.co* self, ulong _Pos)
     {
         byte* result = *(byte**)((byte*)self + 8) + _Pos;
         return result;
     }
 
-    internal static unsafe void agd(std.co* self)
+    internal static unsafe void VectorFreeStorage(std.co* self)
     {
         byte* first = *(byte**)((byte*)self + 8);
         // A zeroed vector owns no storage, so there is nothing to destroy or free.
@@ -30,28 +30,28 @@ internal partial class Module1
         *(long*)((byte*)self + 24) = 0L;
     }
 
-    internal static unsafe void agk(byte* _First, byte* _Last, std.cp* _Al)
+    internal static unsafe void DestroyRange(byte* _First, byte* _Last, std.cp* _Al)
     {
         DestroyRangeScalar(_First, _Last, _Al, ScalarPtrCategory(&_First, &_Last));
     }
 
-    internal static unsafe byte* agy(ulong _Count, long hint)
+    internal static unsafe byte* AllocateBytes(ulong _Count, long hint)
     {
         byte* result = (byte*)@new(_Count);
         return result;
     }
 
-    internal static unsafe void aha(byte* _First, ulong _Count, byte* _Val)
+    internal static unsafe void FillN(byte* _First, ulong _Count, byte* _Val)
     {
         memset(_First, *_Val, _Count);
     }
 
-    internal static unsafe void amx(std.co* self, ulong _Newsize, byte _Val)
+    internal static unsafe void VectorResize(std.co* self, ulong _Newsize, byte _Val)
     {
         std._Range_checked_iterator_tag rangeTag;
         byte* first = *(byte**)((byte*)self + 8);
         byte* last = *(byte**)((byte*)self + 16);
-        ulong size = agb(self);
+        ulong size = VectorSize(self);
         if (_Newsize < size)
         {
             // Shrinking keeps the prefix and the storage.
@@ -91,14 +91,14 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe std.cu* ahq(std.cu* self, std.co* _Cont)
+    internal static unsafe std.cu* BackInserterConstruct(std.cu* self, std.co* _Cont)
     {
         OutitConstruct((std._Outit*)self);
         *(std.co**)((byte*)self + 8) = _Cont;
         return self;
     }
 
-    internal static unsafe std.cz* aik(std.cz* self, byte* _Ptr, std._Container_base* _Pvector)
+    internal static unsafe std.cz* ConstIteratorConstruct(std.cz* self, byte* _Ptr, std._Container_base* _Pvector)
     {
         RanitConstruct((std.da*)self);
         *(std._Container_base**)self = _Pvector;
@@ -106,44 +106,44 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe long ail(std.cz* self, std.cz* _Right)
+    internal static unsafe long ConstIteratorDifference(std.cz* self, std.cz* _Right)
     {
         long result = *(byte**)((byte*)self + 8) - *(byte**)((byte*)_Right + 8);
         return result;
     }
 
-    internal static unsafe std.cz* ain(std.cz* self, long _Off)
+    internal static unsafe std.cz* ConstIteratorAdvance(std.cz* self, long _Off)
     {
         *(byte**)((byte*)self + 8) += _Off;
         return self;
     }
 
-    internal static unsafe byte* ale(std.cz* self)
+    internal static unsafe byte* ConstIteratorDereference(std.cz* self)
     {
         byte* result = *(byte**)((byte*)self + 8);
         return result;
     }
 
-    internal static unsafe std.cz* alf(std.cz* self)
+    internal static unsafe std.cz* ConstIteratorIncrement(std.cz* self)
     {
-        ain(self, 1L);
+        ConstIteratorAdvance(self, 1L);
         return self;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool alg(std.cz* self, std.cz* _Right)
+    internal static unsafe bool ConstIteratorEquals(std.cz* self, std.cz* _Right)
     {
-        bool result = ale(self) == ale(_Right);
+        bool result = ConstIteratorDereference(self) == ConstIteratorDereference(_Right);
         return result;
     }
 
-    internal static unsafe byte* att(std.cw* _It)
+    internal static unsafe byte* VectorIteratorPointer(std.cw* _It)
     {
-        byte* result = ale((std.cz*)_It);
+        byte* result = ConstIteratorDereference((std.cz*)_It);
         return result;
     }
 
-    internal static unsafe byte* ait(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
+    internal static unsafe byte* UninitCopy(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
     {
         ulong count = (ulong)(_Last - _First);
         // The destination is raw storage sized for the range.
@@ -152,46 +152,46 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe byte* aja(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
+    internal static unsafe byte* UninitMove(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
     {
         // Bytes are moved by copying them.
-        byte* result = ait(_First, _Last, _Dest, _Al);
+        byte* result = UninitCopy(_First, _Last, _Dest, _Al);
         return result;
     }
 
-    internal static unsafe byte* atq(std.cw _First, std.cw _Last, byte* _Dest, std.cp* _Al)
+    internal static unsafe byte* UninitCopy(std.cw _First, std.cw _Last, byte* _Dest, std.cp* _Al)
     {
-        byte* result = ait(att(&_First), att(&_Last), _Dest, _Al);
+        byte* result = UninitCopy(VectorIteratorPointer(&_First), VectorIteratorPointer(&_Last), _Dest, _Al);
         return result;
     }
 
-    internal static unsafe sbyte* ais(std.cv* _It)
+    internal static unsafe sbyte* StringIteratorPointer(std.cv* _It)
     {
         sbyte* result = *(sbyte**)((byte*)_It + 8);
         return result;
     }
 
-    internal static unsafe sbyte* ani(std.dp* _It)
+    internal static unsafe sbyte* StringIteratorPointer(std.dp* _It)
     {
         sbyte* result = *(sbyte**)((byte*)_It + 8);
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool atn(std.cv* self, std.cv* _Right)
+    internal static unsafe bool StringIteratorEquals(std.cv* self, std.cv* _Right)
     {
-        bool result = ais(self) == ais(_Right);
+        bool result = StringIteratorPointer(self) == StringIteratorPointer(_Right);
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ato(std.cv* self, std.cv* _Right)
+    internal static unsafe bool StringIteratorLess(std.cv* self, std.cv* _Right)
     {
-        bool result = ais(self) < ais(_Right);
+        bool result = StringIteratorPointer(self) < StringIteratorPointer(_Right);
         return result;
     }
 
-    internal static unsafe void aqs(std.dw* self)
+    internal static unsafe void EntryVectorFreeStorage(std.dw* self)
     {
         ChaspMapEntry* first = *(ChaspMapEntry**)((byte*)self + 8);
         if (first != null)
@@ -204,7 +204,7 @@ internal partial class Module1
         *(long*)((byte*)self + 24) = 0L;
     }
 
-    internal static unsafe void aro(ChaspMapEntry* _First, ChaspMapEntry* _Last, std.dy* _Al)
+    internal static unsafe void DestroyRange(ChaspMapEntry* _First, ChaspMapEntry* _Last, std.dy* _Al)
     {
         for (; _First != _Last; _First++)
         {
@@ -212,13 +212,13 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe ChaspMapEntry* arq(ulong _Count, long hint)
+    internal static unsafe ChaspMapEntry* AllocateEntries(ulong _Count, long hint)
     {
         ChaspMapEntry* result = (ChaspMapEntry*)@new(_Count * (ulong)sizeof(ChaspMapEntry));
         return result;
     }
 
-    internal static unsafe std.dx* arg(std.dx* self, ChaspMapEntry* _Ptr, std._Container_base* _Pvector)
+    internal static unsafe std.dx* EntryConstIteratorConstruct(std.dx* self, ChaspMapEntry* _Ptr, std._Container_base* _Pvector)
     {
         EntryRanitConstruct((std.eb*)self);
         *(std._Container_base**)self = _Pvector;
@@ -226,50 +226,50 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe ChaspMapEntry* arh(std.dx* self)
+    internal static unsafe ChaspMapEntry* EntryConstIteratorDereference(std.dx* self)
     {
         ChaspMapEntry* result = *(ChaspMapEntry**)((byte*)self + 8);
         return result;
     }
 
-    internal static unsafe std.dx* ari(std.dx* self)
+    internal static unsafe std.dx* EntryConstIteratorIncrement(std.dx* self)
     {
-        arm(self, 1L);
+        EntryConstIteratorAdvance(self, 1L);
         return self;
     }
 
-    internal static unsafe long arl(std.dx* self, std.dx* _Right)
+    internal static unsafe long EntryConstIteratorDifference(std.dx* self, std.dx* _Right)
     {
-        long result = arh(self) - arh(_Right);
+        long result = EntryConstIteratorDereference(self) - EntryConstIteratorDereference(_Right);
         return result;
     }
 
-    internal static unsafe std.dx* arm(std.dx* self, long _Off)
+    internal static unsafe std.dx* EntryConstIteratorAdvance(std.dx* self, long _Off)
     {
         *(ChaspMapEntry**)((byte*)self + 8) += _Off;
         return self;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool arb(std.dx* self, std.dx* _Right)
+    internal static unsafe bool EntryConstIteratorEquals(std.dx* self, std.dx* _Right)
     {
-        bool result = arh(self) == arh(_Right);
+        bool result = EntryConstIteratorDereference(self) == EntryConstIteratorDereference(_Right);
         return result;
     }
 
-    internal static unsafe ChaspMapEntry* aso(std.dv* _It)
+    internal static unsafe ChaspMapEntry* EntryIteratorPointer(std.dv* _It)
     {
-        ChaspMapEntry* result = arh((std.dx*)_It);
+        ChaspMapEntry* result = EntryConstIteratorDereference((std.dx*)_It);
         return result;
     }
 
-    internal static unsafe void asi(ChaspMapEntry* _Ptr, ChaspMapEntry* _Val)
+    internal static unsafe void ConstructEntry(ChaspMapEntry* _Ptr, ChaspMapEntry* _Val)
     {
         *(long*)_Ptr = *(long*)_Val;
         *(long*)((byte*)_Ptr + 8) = *(long*)((byte*)_Val + 8);
     }
 
-    internal static unsafe ChaspMapEntry* aru(std.dv _First, std.dv _Last, ChaspMapEntry* _Ptr, std.dy* _Al)
+    internal static unsafe ChaspMapEntry* UninitCopy(std.dv _First, std.dv _Last, ChaspMapEntry* _Ptr, std.dy* _Al)
     {
         for (; EntryConstIteratorNotEqual((std.dx*)&_First, (std.dx*)&_Last); EntryIteratorIncrement(&_First), _Ptr++)
         {
@@ -278,14 +278,14 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe ChaspMapEntry* arx(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
+    internal static unsafe ChaspMapEntry* UninitializedMove(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
     {
         std._Range_checked_iterator_tag rangeTag;
         ChaspMapEntry* result = UninitMove(_First, _Last, _Dest, _Al, MoveCategory(&_Dest), rangeTag);
         return result;
     }
 
-    internal static unsafe ChaspMapEntry* asm(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
+    internal static unsafe ChaspMapEntry* UninitMove(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
     {
         for (; _First != _Last; _First++, _Dest++)
         {

@@ -367,12 +367,12 @@ internal partial class Module1
 
     internal static unsafe void VectorDestroy(std.co* self)
     {
-        agd(self);
+        VectorFreeStorage(self);
     }
 
     internal static unsafe void VectorDestroyRange(std.co* self, byte* _First, byte* _Last)
     {
-        agk(_First, _Last, (std.cp*)self);
+        DestroyRange(_First, _Last, (std.cp*)self);
     }
 
     internal static unsafe void AllocatorDeallocate(std.cp* self, byte* _Ptr, ulong count)
@@ -444,7 +444,7 @@ internal partial class Module1
 
     internal static unsafe byte* AllocatorAllocate(std.cp* self, ulong _Count)
     {
-        byte* result = agy(_Count, 0L);
+        byte* result = AllocateBytes(_Count, 0L);
         return result;
     }
 
@@ -468,7 +468,7 @@ internal partial class Module1
 
     internal static unsafe void UninitFillN(byte* _First, ulong _Count, byte* _Val, std.cp* allocator, std._Scalar_ptr_iterator_tag category, std._Range_checked_iterator_tag rangeTag)
     {
-        aha(_First, _Count, _Val);
+        FillN(_First, _Count, _Val);
     }
 
     internal static unsafe std.random_access_iterator_tag* RandomAccessCategory(std.random_access_iterator_tag* category, byte** iterator)
@@ -510,7 +510,7 @@ internal partial class Module1
         {
             // The size is narrowed to uint. A vector over 4 GiB would pass only the low 32 bits of
             // its length.
-            status = als(hasp, agc(vector, 0ul), (uint)agb(vector));
+            status = als(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -526,7 +526,7 @@ internal partial class Module1
         }
         else
         {
-            status = alv(hasp, agc(vector, 0ul), (uint)agb(vector));
+            status = alv(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -536,7 +536,7 @@ internal partial class Module1
     internal static unsafe bool VectorEmpty(std.co* self)
     {
         int empty;
-        if (agb(self) == 0ul)
+        if (VectorSize(self) == 0ul)
         {
             empty = 1;
         }
@@ -558,7 +558,7 @@ internal partial class Module1
         }
         else
         {
-            status = aot(hasp, agc(vector, 0ul), (uint)agb(vector));
+            status = aot(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -574,7 +574,7 @@ internal partial class Module1
         }
         else
         {
-            status = aow(hasp, agc(vector, 0ul), (uint)agb(vector));
+            status = aow(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -588,7 +588,7 @@ internal partial class Module1
 
     internal static unsafe std.cu* InserterConstruct(std.cu* self, std.co* _Cont)
     {
-        ahq(self, _Cont);
+        BackInserterConstruct(self, _Cont);
         std.cu* result = self;
         return result;
     }
@@ -640,19 +640,19 @@ internal partial class Module1
 
     internal static unsafe std.cw* VectorIteratorConstruct(std.cw* self, byte* _Ptr, std._Container_base* _Pvector)
     {
-        aik((std.cz*)self, _Ptr, _Pvector);
+        ConstIteratorConstruct((std.cz*)self, _Ptr, _Pvector);
         return self;
     }
 
     internal static unsafe long VectorIteratorDifference(std.cw* self, std.cz* _Right)
     {
-        long result = ail((std.cz*)self, _Right);
+        long result = ConstIteratorDifference((std.cz*)self, _Right);
         return result;
     }
 
     internal static unsafe std.cw* VectorIteratorAdvance(std.cw* self, long _Off)
     {
-        ain((std.cz*)self, _Off);
+        ConstIteratorAdvance((std.cz*)self, _Off);
         std.cw* result = self;
         return result;
     }
@@ -665,13 +665,13 @@ internal partial class Module1
 
     internal static unsafe sbyte* StringIteratorCheckedBase(std.cv* _It, std._Different_checked_iterator_base_type_tag tag)
     {
-        sbyte* result = ais(_It);
+        sbyte* result = StringIteratorPointer(_It);
         return result;
     }
 
     internal static unsafe byte* VectorUninitCopy(std.co* self, byte* _First, byte* _Last, byte* _Ptr)
     {
-        byte* result = ait(_First, _Last, _Ptr, (std.cp*)self);
+        byte* result = UninitCopy(_First, _Last, _Ptr, (std.cp*)self);
         return result;
     }
 
@@ -690,7 +690,7 @@ internal partial class Module1
 
     internal static unsafe byte* UninitMove(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
     {
-        byte* result = aja(_First, _Last, _Dest, _Al);
+        byte* result = UninitMove(_First, _Last, _Dest, _Al);
         return result;
     }
 
@@ -966,13 +966,13 @@ internal partial class Module1
 
     internal static unsafe byte* VectorIteratorDereference(std.cw* self)
     {
-        byte* result = ale((std.cz*)self);
+        byte* result = ConstIteratorDereference((std.cz*)self);
         return result;
     }
 
     internal static unsafe std.cw* VectorIteratorIncrement(std.cw* self)
     {
-        alf((std.cz*)self);
+        ConstIteratorIncrement((std.cz*)self);
         std.cw* result = self;
         return result;
     }
@@ -981,7 +981,7 @@ internal partial class Module1
     internal static unsafe bool ConstIteratorNotEqual(std.cz* self, std.cz* _Right)
     {
         int notEqual;
-        if (!alg(self, _Right))
+        if (!ConstIteratorEquals(self, _Right))
         {
             notEqual = 1;
         }
@@ -1184,7 +1184,7 @@ internal partial class Module1
 
     internal static unsafe sbyte* StringIteratorCheckedBase(std.dp* _It, std._Different_checked_iterator_base_type_tag tag)
     {
-        sbyte* result = ani(_It);
+        sbyte* result = StringIteratorPointer(_It);
         return result;
     }
 
@@ -1372,7 +1372,7 @@ internal partial class Module1
 
     internal static unsafe void EntryVectorDestruct(std.dw* self)
     {
-        aqs(self);
+        EntryVectorFreeStorage(self);
     }
 
     internal static unsafe ChaspMapEntry* EntryIteratorDereference(std.dv* self)
@@ -1385,7 +1385,7 @@ internal partial class Module1
     internal static unsafe bool EntryConstIteratorNotEqual(std.dx* self, std.dx* _Right)
     {
         int notEqual;
-        if (!arb(self, _Right))
+        if (!EntryConstIteratorEquals(self, _Right))
         {
             notEqual = 1;
         }
@@ -1405,7 +1405,7 @@ internal partial class Module1
 
     internal static unsafe void EntryVectorDestroyRange(std.dw* self, ChaspMapEntry* _First, ChaspMapEntry* _Last)
     {
-        aro(_First, _Last, (std.dy*)self);
+        DestroyRange(_First, _Last, (std.dy*)self);
     }
 
     internal static unsafe std.ea* EntryVectorValConstruct(std.ea* self, std.dy* _Al)
@@ -1431,25 +1431,25 @@ internal partial class Module1
 
     internal static unsafe ChaspMapEntry* EntryAllocatorAllocate(std.dy* self, ulong _Count)
     {
-        ChaspMapEntry* result = arq(_Count, 0L);
+        ChaspMapEntry* result = AllocateEntries(_Count, 0L);
         return result;
     }
 
     internal static unsafe std.dv* EntryIteratorConstruct(std.dv* self, ChaspMapEntry* _Ptr, std._Container_base* _Pvector)
     {
-        arg((std.dx*)self, _Ptr, _Pvector);
+        EntryConstIteratorConstruct((std.dx*)self, _Ptr, _Pvector);
         return self;
     }
 
     internal static unsafe ChaspMapEntry* EntryIteratorValue(std.dv* self)
     {
-        ChaspMapEntry* result = arh((std.dx*)self);
+        ChaspMapEntry* result = EntryConstIteratorDereference((std.dx*)self);
         return result;
     }
 
     internal static unsafe std.dv* EntryIteratorIncrement(std.dv* self)
     {
-        ari((std.dx*)self);
+        EntryConstIteratorIncrement((std.dx*)self);
         std.dv* result = self;
         return result;
     }
@@ -1473,7 +1473,7 @@ internal partial class Module1
 
     internal static unsafe long EntryIteratorDifference(std.dv* self, std.dx* _Right)
     {
-        long result = arl((std.dx*)self, _Right);
+        long result = EntryConstIteratorDifference((std.dx*)self, _Right);
         return result;
     }
 
@@ -1485,20 +1485,20 @@ internal partial class Module1
 
     internal static unsafe std.dv* EntryIteratorAdvance(std.dv* self, long _Off)
     {
-        arm((std.dx*)self, _Off);
+        EntryConstIteratorAdvance((std.dx*)self, _Off);
         std.dv* result = self;
         return result;
     }
 
     internal static unsafe ChaspMapEntry* EntryVectorUninitCopy(std.dw* self, std.dv _First, std.dv _Last, ChaspMapEntry* _Ptr)
     {
-        ChaspMapEntry* result = aru(_First, _Last, _Ptr, (std.dy*)self);
+        ChaspMapEntry* result = UninitCopy(_First, _Last, _Ptr, (std.dy*)self);
         return result;
     }
 
     internal static unsafe ChaspMapEntry* EntryVectorUninitMove(std.dw* self, ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Ptr)
     {
-        ChaspMapEntry* result = arx(_First, _Last, _Ptr, (std.dy*)self);
+        ChaspMapEntry* result = UninitializedMove(_First, _Last, _Ptr, (std.dy*)self);
         return result;
     }
 
@@ -1532,7 +1532,7 @@ internal partial class Module1
 
     internal static unsafe void EntryAllocatorConstructValue(std.dy* self, ChaspMapEntry* _Ptr, ChaspMapEntry* _Val)
     {
-        asi(_Ptr, _Val);
+        ConstructEntry(_Ptr, _Val);
     }
 
     internal static unsafe void EntryAllocatorDestroy(std.dy* self, ChaspMapEntry* _Ptr)
@@ -1550,7 +1550,7 @@ internal partial class Module1
 
     internal static unsafe ChaspMapEntry* UninitMove(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al, std._Undefined_move_tag moveTag, std._Range_checked_iterator_tag rangeTag)
     {
-        ChaspMapEntry* result = asm(_First, _Last, _Dest, _Al);
+        ChaspMapEntry* result = UninitMove(_First, _Last, _Dest, _Al);
         return result;
     }
 
@@ -1580,7 +1580,7 @@ internal partial class Module1
 
     internal static unsafe ChaspMapEntry* EntryIteratorCheckedBase(std.dv* _It, std._Different_checked_iterator_base_type_tag tag)
     {
-        ChaspMapEntry* result = aso(_It);
+        ChaspMapEntry* result = EntryIteratorPointer(_It);
         return result;
     }
 
@@ -1665,14 +1665,14 @@ internal partial class Module1
     internal static unsafe void VectorResize(std.co* self, ulong _Newsize)
     {
         // Growing the vector fills the new bytes with zero.
-        amx(self, _Newsize, (byte)0);
+        VectorResize(self, _Newsize, (byte)0);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StringIteratorNotEqual(std.cv* self, std.cv* _Right)
     {
         int notEqual;
-        if (!atn(self, _Right))
+        if (!StringIteratorEquals(self, _Right))
         {
             notEqual = 1;
         }
@@ -1689,7 +1689,7 @@ internal partial class Module1
     {
         int lessOrEqual;
         // Less-or-equal is computed as "right is not less than self".
-        if (!ato(_Right, self))
+        if (!StringIteratorLess(_Right, self))
         {
             lessOrEqual = 1;
         }
@@ -1703,7 +1703,7 @@ internal partial class Module1
 
     internal static unsafe byte* VectorUninitCopy(std.co* self, std.cw _First, std.cw _Last, byte* _Ptr)
     {
-        byte* result = atq(_First, _Last, _Ptr, (std.cp*)self);
+        byte* result = UninitCopy(_First, _Last, _Ptr, (std.cp*)self);
         return result;
     }
 
@@ -1717,7 +1717,7 @@ internal partial class Module1
 
     internal static unsafe byte* VectorIteratorCheckedBase(std.cw* _It, std._Different_checked_iterator_base_type_tag tag)
     {
-        byte* result = att(_It);
+        byte* result = VectorIteratorPointer(_It);
         return result;
     }
 

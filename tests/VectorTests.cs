@@ -11,20 +11,20 @@ public unsafe class VectorTests
         Module1.VectorResize(&vector, 3ul);
         for (byte i = 0; i < 3; i++)
         {
-            Assert.Equal(0, *Module1.agc(&vector, i));
-            *Module1.agc(&vector, i) = (byte)(i + 1);
+            Assert.Equal(0, *Module1.VectorAt(&vector, i));
+            *Module1.VectorAt(&vector, i) = (byte)(i + 1);
         }
-        byte* storage = Module1.agc(&vector, 0ul);
+        byte* storage = Module1.VectorAt(&vector, 0ul);
         // Growing past the capacity moves the bytes to new storage and zero-fills the rest.
         Module1.VectorResize(&vector, 40ul);
-        Assert.NotEqual((ulong)storage, (ulong)Module1.agc(&vector, 0ul));
-        Assert.Equal(40ul, Module1.agb(&vector));
+        Assert.NotEqual((ulong)storage, (ulong)Module1.VectorAt(&vector, 0ul));
+        Assert.Equal(40ul, Module1.VectorSize(&vector));
         Assert.Equal(new byte[] { 1, 2, 3, 0, 0 }, Bytes(&vector, 5));
-        Assert.Equal(0, *Module1.agc(&vector, 39ul));
+        Assert.Equal(0, *Module1.VectorAt(&vector, 39ul));
 
         std.cw first, last;
-        Module1.VectorIteratorConstruct(&first, Module1.agc(&vector, 0ul), (std._Container_base*)&vector);
-        Module1.VectorIteratorConstruct(&last, Module1.agc(&vector, 0ul), (std._Container_base*)&vector);
+        Module1.VectorIteratorConstruct(&first, Module1.VectorAt(&vector, 0ul), (std._Container_base*)&vector);
+        Module1.VectorIteratorConstruct(&last, Module1.VectorAt(&vector, 0ul), (std._Container_base*)&vector);
         Module1.VectorIteratorAdvance(&last, 3L);
         Assert.Equal(3L, Module1.VectorIteratorDifference(&last, (std.cz*)&first));
         int sum = 0;
@@ -40,14 +40,14 @@ public unsafe class VectorTests
         Assert.Equal(3, copy[2]);
 
         // Shrinking keeps the prefix in the same storage.
-        storage = Module1.agc(&vector, 0ul);
+        storage = Module1.VectorAt(&vector, 0ul);
         Module1.VectorResize(&vector, 2ul);
         Assert.Equal(new byte[] { 1, 2 }, Bytes(&vector, 2));
-        Assert.Equal((ulong)storage, (ulong)Module1.agc(&vector, 0ul));
+        Assert.Equal((ulong)storage, (ulong)Module1.VectorAt(&vector, 0ul));
 
         Module1.VectorDestroy(&vector);
         Assert.True(Module1.VectorEmpty(&vector));
-        Assert.Equal(0ul, (ulong)Module1.agc(&vector, 0ul));
+        Assert.Equal(0ul, (ulong)Module1.VectorAt(&vector, 0ul));
     }
 
     [Fact]
@@ -108,7 +108,7 @@ public unsafe class VectorTests
         byte[] result = new byte[count];
         for (int i = 0; i < count; i++)
         {
-            result[i] = *Module1.agc(vector, (ulong)i);
+            result[i] = *Module1.VectorAt(vector, (ulong)i);
         }
         return result;
     }
