@@ -10,7 +10,7 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static unsafe ChaspMapImpl* keyMap;
 
-    internal static unsafe ChaspMapImpl* apz()
+    internal static unsafe ChaspMapImpl* MapImplInstance()
     {
         if (keyMap == null)
         {
@@ -37,13 +37,13 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool app(ChaspMapImpl* self)
+    internal static unsafe bool MapImplLock(ChaspMapImpl* self)
     {
         EnterCriticalSection((_RTL_CRITICAL_SECTION*)self);
         return true;
     }
 
-    internal static unsafe void aps(ChaspMapImpl* self)
+    internal static unsafe void MapImplUnlock(ChaspMapImpl* self)
     {
         LeaveCriticalSection((_RTL_CRITICAL_SECTION*)self);
     }
@@ -57,7 +57,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool apl(ChaspMapImpl* self, ChaspHandle* handle)
+    internal static unsafe bool MapImplContainsHandle(ChaspMapImpl* self, ChaspHandle* handle)
     {
         ChaspMapEntry* entry = MapEntryAt(self, *(uint*)handle);
         bool result = entry != null && *(uint*)entry == *(uint*)((byte*)handle + 4) && *(long*)((byte*)entry + 8) != 0L;
@@ -65,7 +65,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool apm(ChaspMapImpl* self, uint feature, ChaspHandle* handle)
+    internal static unsafe bool MapImplFindFeature(ChaspMapImpl* self, uint feature, ChaspHandle* handle)
     {
         uint index = 0u;
         uint free = 0u;
@@ -106,7 +106,7 @@ internal partial class Module1
         return true;
     }
 
-    internal static unsafe uint apn(ChaspMapImpl* self, ChaspImpl* pKey)
+    internal static unsafe uint MapImplGetIndex(ChaspMapImpl* self, ChaspImpl* pKey)
     {
         uint result = 0u;
         ChaspMapEntry* entry;
@@ -121,9 +121,9 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool apq(ChaspMapImpl* self, ChaspHandle* handle)
+    internal static unsafe bool MapImplRemoveHandle(ChaspMapImpl* self, ChaspHandle* handle)
     {
-        bool result = apl(self, handle);
+        bool result = MapImplContainsHandle(self, handle);
         if (result)
         {
             ChaspImpl* key = *(ChaspImpl**)((byte*)MapEntryAt(self, *(uint*)handle) + 8);
@@ -143,9 +143,9 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool apr(ChaspMapImpl* self, ChaspImpl* pKey)
+    internal static unsafe bool MapImplRemoveKey(ChaspMapImpl* self, ChaspImpl* pKey)
     {
-        uint index = apn(self, pKey);
+        uint index = MapImplGetIndex(self, pKey);
         if (index != 0u)
         {
             ChaspMapEntry* entry = MapEntryAt(self, index);
@@ -162,7 +162,7 @@ internal partial class Module1
         ChaspImpl* result = null;
         if (MapContainsHandle(handle))
         {
-            result = *(ChaspImpl**)((byte*)MapEntryAt(apz(), *(uint*)handle) + 8);
+            result = *(ChaspImpl**)((byte*)MapEntryAt(MapImplInstance(), *(uint*)handle) + 8);
         }
         return result;
     }

@@ -142,7 +142,7 @@ internal partial class Module1
     internal static unsafe void avr()
     {
         __native_startup_state = __enative_startup_state.__initializing;
-        apz();
+        MapImplInstance();
         __native_startup_state = __enative_startup_state.__initialized;
         abz = true;
         aci = true;

@@ -1322,7 +1322,7 @@ internal partial class Module1
     internal static unsafe ChaspMap* MapConstruct(ChaspMap* self)
     {
         *(sbyte*)self = 0;
-        *(bool*)self = app(apz());
+        *(bool*)self = MapImplLock(MapImplInstance());
         return self;
     }
 
@@ -1332,41 +1332,41 @@ internal partial class Module1
         // paired with a release.
         if (*(byte*)self != 0)
         {
-            aps(apz());
+            MapImplUnlock(MapImplInstance());
         }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool MapContainsHandle(ChaspHandle* handle)
     {
-        bool result = apl(apz(), handle);
+        bool result = MapImplContainsHandle(MapImplInstance(), handle);
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool MapFindFeature(uint feature, ChaspHandle* handle)
     {
-        bool result = apm(apz(), feature, handle);
+        bool result = MapImplFindFeature(MapImplInstance(), feature, handle);
         return result;
     }
 
     internal static unsafe uint MapGetIndex(ChaspImpl* pKey)
     {
-        uint result = apn(apz(), pKey);
+        uint result = MapImplGetIndex(MapImplInstance(), pKey);
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool MapRemoveHandle(ChaspHandle* handle)
     {
-        bool result = apq(apz(), handle);
+        bool result = MapImplRemoveHandle(MapImplInstance(), handle);
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool MapRemoveKey(ChaspImpl* pKey)
     {
-        bool result = apr(apz(), pKey);
+        bool result = MapImplRemoveKey(MapImplInstance(), pKey);
         return result;
     }
 
