@@ -43,7 +43,7 @@ internal static class Program
 
         ChaspVersion version;
         Report("version", Module1.GetVersion(null, &version));
-        Console.WriteLine($"version {Module1.VersionMajor(&version)}.{Module1.aua(&version)}, server {Module1.aub(&version)}, build {Module1.auc(&version)}");
+        Console.WriteLine($"version {Module1.VersionMajor(&version)}.{Module1.VersionMinor(&version)}, server {Module1.VersionServer(&version)}, build {Module1.VersionBuild(&version)}");
 
         Module1.StringDestruct(&text);
         Module1.StringDestruct(&format);

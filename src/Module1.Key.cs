@@ -188,8 +188,8 @@ internal partial class Module1
     {
         *(type_info**)self = chaspFileTypeInfo;
         HandleConstruct((ChaspHandle*)((byte*)self + 8));
-        ajf((ChaspBase*)self, (ChaspBase*)hasp);
-        akr(self, fileId);
+        BaseAssign((ChaspBase*)self, (ChaspBase*)hasp);
+        FileSetFileId(self, fileId);
         return self;
     }
 
@@ -201,7 +201,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void aje(ChaspBase* self)
+    internal static unsafe void BaseDestruct(ChaspBase* self)
     {
         ChaspMap map;
         MapConstruct(&map);
@@ -215,7 +215,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe ChaspBase* ajf(ChaspBase* self, ChaspBase* other)
+    internal static unsafe ChaspBase* BaseAssign(ChaspBase* self, ChaspBase* other)
     {
         ChaspHandle* handle = (ChaspHandle*)((byte*)self + 8);
         ChaspMap map;
@@ -242,14 +242,14 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ajh(ChaspBase* self, ChaspBase* other)
+    internal static unsafe bool BaseNotEquals(ChaspBase* self, ChaspBase* other)
     {
         bool result = HandleNotEquals((ChaspHandle*)((byte*)self + 8), (ChaspHandle*)((byte*)other + 8));
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool aml(Chasp* self)
+    internal static unsafe bool HaspAllowsLegacy(Chasp* self)
     {
         bool result;
         ChaspMap map;
@@ -267,50 +267,50 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe uint akm(ChaspFile* self)
+    internal static unsafe uint FileGetFileId(ChaspFile* self)
     {
         uint result = *(uint*)((byte*)self + 24);
         return result;
     }
 
-    internal static unsafe void akr(ChaspFile* self, uint fileId)
+    internal static unsafe void FileSetFileId(ChaspFile* self, uint fileId)
     {
         // Another file starts at its beginning.
         *(uint*)((byte*)self + 24) = fileId;
         *(uint*)((byte*)self + 28) = 0u;
     }
 
-    internal static unsafe int als(Chasp* self, void* buffer, uint length)
+    internal static unsafe int Encrypt(Chasp* self, void* buffer, uint length)
     {
         int result = KeyCall((ChaspBase*)self, &hasp_encrypt, buffer, length);
         return result;
     }
 
-    internal static unsafe int alv(Chasp* self, void* buffer, uint length)
+    internal static unsafe int Decrypt(Chasp* self, void* buffer, uint length)
     {
         int result = KeyCall((ChaspBase*)self, &hasp_decrypt, buffer, length);
         return result;
     }
 
-    internal static unsafe int aot(ChaspLegacy* self, void* buffer, uint length)
+    internal static unsafe int LegacyEncrypt(ChaspLegacy* self, void* buffer, uint length)
     {
         int result = KeyCall((ChaspBase*)self, &hasp_legacy_encrypt, buffer, length);
         return result;
     }
 
-    internal static unsafe int aow(ChaspLegacy* self, void* buffer, uint length)
+    internal static unsafe int LegacyDecrypt(ChaspLegacy* self, void* buffer, uint length)
     {
         int result = KeyCall((ChaspBase*)self, &hasp_legacy_decrypt, buffer, length);
         return result;
     }
 
-    internal static unsafe int akt(ChaspFile* self, byte* data, uint length)
+    internal static unsafe int FileRead(ChaspFile* self, byte* data, uint length)
     {
         int result = FileCall(self, &hasp_read, data, length);
         return result;
     }
 
-    internal static unsafe int aky(ChaspFile* self, byte* data, uint length)
+    internal static unsafe int FileWrite(ChaspFile* self, byte* data, uint length)
     {
         int result = FileCall(self, &hasp_write, data, length);
         return result;
@@ -348,7 +348,7 @@ internal partial class Module1
             status = KeyLoginHandle((ChaspBase*)self, &login);
             if (Succeeded(status))
             {
-                status = call(login, akm(self), *(uint*)((byte*)self + 28), length, data);
+                status = call(login, FileGetFileId(self), *(uint*)((byte*)self + 28), length, data);
             }
         }
         finally
@@ -378,7 +378,7 @@ internal partial class Module1
         return status;
     }
 
-    internal static unsafe int amo(Chasp* self, void* vendorCode, sbyte* scope)
+    internal static unsafe int Login(Chasp* self, void* vendorCode, sbyte* scope)
     {
         int status;
         ChaspMap map;
@@ -413,7 +413,7 @@ internal partial class Module1
         return status;
     }
 
-    internal static unsafe int ama(sbyte* pszQuery, sbyte* pszFormat, void* vendorCode, std.v* info)
+    internal static unsafe int GetInfo(sbyte* pszQuery, sbyte* pszFormat, void* vendorCode, std.v* info)
     {
         ChaspInfo text;
         InfoConstruct(&text);
@@ -422,7 +422,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe int amf(sbyte* pszAction, sbyte* pszScope, void* vendorCode, sbyte* pszRecipient, std.v* v2c)
+    internal static unsafe int Detach(sbyte* pszAction, sbyte* pszScope, void* vendorCode, sbyte* pszRecipient, std.v* v2c)
     {
         ChaspInfo text;
         InfoConstruct(&text);
@@ -431,12 +431,12 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe int amu(sbyte* pszUpdate, std.v* acknowledge)
+    internal static unsafe int Update(sbyte* pszUpdate, std.v* acknowledge)
     {
         ChaspInfo text;
         InfoConstruct(&text);
         StringResize(acknowledge, 0ul);
-        int result = InfoCopy(aok(pszUpdate, &text), &text, acknowledge);
+        int result = InfoCopy(UpdateNative(pszUpdate, &text), &text, acknowledge);
         return result;
     }
 
@@ -451,7 +451,7 @@ internal partial class Module1
         return status;
     }
 
-    internal static unsafe int aok(sbyte* pszUpdate, ChaspInfo* acknowledge)
+    internal static unsafe int UpdateNative(sbyte* pszUpdate, ChaspInfo* acknowledge)
     {
         int status;
         if (pszUpdate != null)
@@ -466,7 +466,7 @@ internal partial class Module1
         return status;
     }
 
-    internal static unsafe int anw(void* vendorCode, ChaspVersion* version)
+    internal static unsafe int GetVersionNative(void* vendorCode, ChaspVersion* version)
     {
         int status = hasp_get_version((uint*)version, (uint*)((byte*)version + 4), (uint*)((byte*)version + 8), (uint*)((byte*)version + 12), vendorCode);
         if (!Succeeded(status))
@@ -476,19 +476,19 @@ internal partial class Module1
         return status;
     }
 
-    internal static unsafe uint aua(ChaspVersion* self)
+    internal static unsafe uint VersionMinor(ChaspVersion* self)
     {
         uint result = *(uint*)((byte*)self + 4);
         return result;
     }
 
-    internal static unsafe uint aub(ChaspVersion* self)
+    internal static unsafe uint VersionServer(ChaspVersion* self)
     {
         uint result = *(uint*)((byte*)self + 8);
         return result;
     }
 
-    internal static unsafe uint auc(ChaspVersion* self)
+    internal static unsafe uint VersionBuild(ChaspVersion* self)
     {
         uint result = *(uint*)((byte*)self + 12);
         return result;

@@ -391,14 +391,14 @@ internal partial class Module1
     {
         // This reads exactly one byte through the file's read routine and returns its status
         // unchanged.
-        int status = akt(@file, data, 1u);
+        int status = FileRead(@file, data, 1u);
         return status;
     }
 
     internal static unsafe int FileWriteByte(ChaspFile* @file, byte* data)
     {
         // This writes exactly one byte and returns the status unchanged.
-        int status = aky(@file, data, 1u);
+        int status = FileWrite(@file, data, 1u);
         return status;
     }
 
@@ -494,7 +494,7 @@ internal partial class Module1
 
     internal static unsafe void LegacyDestruct(ChaspLegacy* self)
     {
-        aje((ChaspBase*)self);
+        BaseDestruct((ChaspBase*)self);
     }
 
     internal static unsafe int EncryptVector(Chasp* hasp, std.co* vector)
@@ -510,7 +510,7 @@ internal partial class Module1
         {
             // The size is narrowed to uint. A vector over 4 GiB would pass only the low 32 bits of
             // its length.
-            status = als(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
+            status = Encrypt(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -526,7 +526,7 @@ internal partial class Module1
         }
         else
         {
-            status = alv(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
+            status = Decrypt(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -558,7 +558,7 @@ internal partial class Module1
         }
         else
         {
-            status = aot(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
+            status = LegacyEncrypt(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -574,7 +574,7 @@ internal partial class Module1
         }
         else
         {
-            status = aow(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
+            status = LegacyDecrypt(hasp, VectorAt(vector, 0ul), (uint)VectorSize(vector));
         }
         int result = status;
         return result;
@@ -913,10 +913,10 @@ internal partial class Module1
         // Self-assignment is skipped, so the base state is never copied onto itself.
         if (self != other)
         {
-            ajf((ChaspBase*)self, (ChaspBase*)other);
+            BaseAssign((ChaspBase*)self, (ChaspBase*)other);
             // After the base part is copied, the second field is copied from the other object's
             // value.
-            akr(self, akm(other));
+            FileSetFileId(self, FileGetFileId(other));
         }
         ChaspFile* result = self;
         return result;
@@ -1082,19 +1082,19 @@ internal partial class Module1
 
     internal static unsafe void HaspDestruct(Chasp* self)
     {
-        aje((ChaspBase*)self);
+        BaseDestruct((ChaspBase*)self);
     }
 
     internal static unsafe Chasp* HaspAssign(Chasp* self, ChaspBase* other)
     {
-        ajf((ChaspBase*)self, other);
+        BaseAssign((ChaspBase*)self, other);
         Chasp* result = self;
         return result;
     }
 
     internal static unsafe Chasp* HaspAssign(Chasp* self, Chasp* other)
     {
-        ajf((ChaspBase*)self, (ChaspBase*)other);
+        BaseAssign((ChaspBase*)self, (ChaspBase*)other);
         Chasp* result = self;
         return result;
     }
@@ -1115,49 +1115,49 @@ internal partial class Module1
 
     internal static unsafe int GetInfo(sbyte* pszQuery, std.v* format, void* vendorCode, std.v* info)
     {
-        int status = ama(pszQuery, StringCStr(format), vendorCode, info);
+        int status = GetInfo(pszQuery, StringCStr(format), vendorCode, info);
         return status;
     }
 
     internal static unsafe int GetInfo(std.v* query, sbyte* pszFormat, void* vendorCode, std.v* info)
     {
-        int status = ama(StringCStr(query), pszFormat, vendorCode, info);
+        int status = GetInfo(StringCStr(query), pszFormat, vendorCode, info);
         return status;
     }
 
     internal static unsafe int GetInfo(std.v* query, std.v* format, void* vendorCode, std.v* info)
     {
-        int status = ama(StringCStr(query), StringCStr(format), vendorCode, info);
+        int status = GetInfo(StringCStr(query), StringCStr(format), vendorCode, info);
         return status;
     }
 
     internal static unsafe int Detach(std.v* action, std.v* scope, void* vendorCode, std.v* recipient, std.v* v2c)
     {
-        int status = amf(StringCStr(action), StringCStr(scope), vendorCode, StringCStr(recipient), v2c);
+        int status = Detach(StringCStr(action), StringCStr(scope), vendorCode, StringCStr(recipient), v2c);
         return status;
     }
 
     internal static unsafe int GetVersion(void* vendorCode, ChaspVersion* version)
     {
-        int status = anw(vendorCode, version);
+        int status = GetVersionNative(vendorCode, version);
         return status;
     }
 
     internal static unsafe int LoginScope(Chasp* self, void* vendorCode, std.v* scope)
     {
-        int status = amo(self, vendorCode, StringCStr(scope));
+        int status = Login(self, vendorCode, StringCStr(scope));
         return status;
     }
 
     internal static unsafe int Update(sbyte* pszUpdate, ChaspInfo* acknowledge)
     {
-        int status = aok(pszUpdate, acknowledge);
+        int status = UpdateNative(pszUpdate, acknowledge);
         return status;
     }
 
     internal static unsafe int Update(std.v* update, std.v* acknowledge)
     {
-        int status = amu(StringCStr(update), acknowledge);
+        int status = Update(StringCStr(update), acknowledge);
         return status;
     }
 
@@ -1271,9 +1271,9 @@ internal partial class Module1
     {
         // Assignment from the base type happens only when both checks pass. Otherwise self is left
         // unchanged and still returned.
-        if (ajh((ChaspBase*)self, (ChaspBase*)other) && aml(other))
+        if (BaseNotEquals((ChaspBase*)self, (ChaspBase*)other) && HaspAllowsLegacy(other))
         {
-            ajf((ChaspBase*)self, (ChaspBase*)other);
+            BaseAssign((ChaspBase*)self, (ChaspBase*)other);
         }
         ChaspLegacy* result = self;
         return result;
@@ -1281,7 +1281,7 @@ internal partial class Module1
 
     internal static unsafe ChaspLegacy* LegacyAssign(ChaspLegacy* self, ChaspLegacy* other)
     {
-        ajf((ChaspBase*)self, (ChaspBase*)other);
+        BaseAssign((ChaspBase*)self, (ChaspBase*)other);
         ChaspLegacy* result = self;
         return result;
     }
@@ -1731,7 +1731,7 @@ internal partial class Module1
         int equal;
         // Identical pointers are always equal, without reading the fields. Otherwise the major
         // version and the three further fields must all match.
-        if (self != version && (VersionMajor(self) != VersionMajor(version) || aua(self) != aua(version) || aub(self) != aub(version) || auc(self) != auc(version)))
+        if (self != version && (VersionMajor(self) != VersionMajor(version) || VersionMinor(self) != VersionMinor(version) || VersionServer(self) != VersionServer(version) || VersionBuild(self) != VersionBuild(version)))
         {
             equal = 0;
         }

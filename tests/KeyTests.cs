@@ -118,11 +118,11 @@ public unsafe class KeyTests
         ChaspFile file, other;
         Module1.FileConstruct(&file, 7u, &first);
         Assert.Equal(3, References(&first));
-        Assert.Equal(7u, Module1.akm(&file));
+        Assert.Equal(7u, Module1.FileGetFileId(&file));
         Module1.FileConstruct(&other, 9u, &second);
         *(uint*)((byte*)&other + 28) = 5u;
         Module1.FileAssign(&other, &file);
-        Assert.Equal(7u, Module1.akm(&other));
+        Assert.Equal(7u, Module1.FileGetFileId(&other));
         Assert.Equal(0u, *(uint*)((byte*)&other + 28));
 
         // Legacy objects take a key only in the programmatic-number form.
@@ -141,8 +141,8 @@ public unsafe class KeyTests
         Assert.True(Module1.IsOfType((ChaspBase*)&file, Module1.chaspFileTypeInfo));
         Assert.True(Module1.IsOfType((ChaspBase*)&legacy, Module1.chaspLegacyTypeInfo));
 
-        Module1.aje((ChaspBase*)&file);
-        Module1.aje((ChaspBase*)&other);
+        Module1.BaseDestruct((ChaspBase*)&file);
+        Module1.BaseDestruct((ChaspBase*)&other);
         Module1.LegacyDestruct(&legacy);
         Module1.LegacyDestruct(&plain);
         Module1.HaspDestruct(&programmatic);
@@ -159,11 +159,11 @@ public unsafe class KeyTests
         std.v scope;
         Text(&scope, "<scope />");
         Assert.Equal(HaspStatus.KeyNotFound, Module1.ToHaspStatus(Module1.LoginScope(&hasp, null, &scope)));
-        Assert.Equal(7, Module1.amo(&hasp, null, null));
+        Assert.Equal(7, Module1.Login(&hasp, null, null));
         Assert.Equal(0, *((byte*)Module1.MapGetKey(Handle(&hasp)) + 8));
         Module1.StringDestruct(&scope);
         Module1.HaspDestruct(&hasp);
-        Assert.Equal(500, Module1.amo(&hasp, null, null));
+        Assert.Equal(500, Module1.Login(&hasp, null, null));
     }
 
     [Fact]
@@ -194,7 +194,7 @@ public unsafe class KeyTests
         Assert.Equal(501, Module1.LegacyEncryptString(&legacy, null));
         Assert.Equal(501, Module1.LegacyDecryptString(&legacy, null));
 
-        Module1.aje((ChaspBase*)&file);
+        Module1.BaseDestruct((ChaspBase*)&file);
         Module1.LegacyDestruct(&legacy);
         Module1.HaspDestruct(&hasp);
         Assert.Equal(500, Module1.EncryptVector(&hasp, &data));
