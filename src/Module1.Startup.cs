@@ -12,15 +12,15 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static __enative_startup_state __native_startup_state;
     [FixedAddressValueType]
-    internal static bool abw;
+    internal static bool perProcessInitialized;
     [FixedAddressValueType]
-    internal static bool abz;
+    internal static bool nativeInitialized;
     [FixedAddressValueType]
-    internal static bool aby;
+    internal static bool moduleInitialized;
     [FixedAddressValueType]
-    internal static int aca;
+    internal static int initializedDomainCount;
     [FixedAddressValueType]
-    internal static bool aci;
+    internal static bool cexitPending;
     // Mono cannot compile code that touches a pointer to a function pointer, the type of
     // __onexitbegin_app_domain and __onexitend_app_domain, so both exit lists keep their entries
     // as void* in these fields.
@@ -55,7 +55,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void avb(b.LanguageSupport* self)
+    internal static unsafe void InitializeModule(b.LanguageSupport* self)
     {
         ResetExitCallbackRegistered();
         ResetExitCallbackInvoked();
@@ -89,7 +89,7 @@ internal partial class Module1
         GcRootAssign((ef*)self, "The C++ module failed to load during process initialization.\n");
         perProcessState = b.Progress.State.Started;
         // The module has no per-process initialisers to run.
-        abw = true;
+        perProcessInitialized = true;
         perProcessState = b.Progress.State.Finished;
 
         GcRootAssign((ef*)self, "The C++ module failed to load during appdomain initialization.\n");
@@ -98,7 +98,7 @@ internal partial class Module1
 
         RegisterUnloadEvents(self);
         exitCallbackRegistered = 1;
-        aby = true;
+        moduleInitialized = true;
     }
 
     internal static unsafe type_info* TypeInfoConstruct(string name)
@@ -127,39 +127,39 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool auk()
+    internal static bool HasNativeStartup()
     {
         // The key map is this module's native start-up.
         return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool auj()
+    internal static bool HasPerProcessInitializers()
     {
         return false;
     }
 
-    internal static unsafe void avr()
+    internal static unsafe void RunInitializer()
     {
         __native_startup_state = __enative_startup_state.__initializing;
         MapImplInstance();
         __native_startup_state = __enative_startup_state.__initialized;
-        abz = true;
-        aci = true;
+        nativeInitialized = true;
+        cexitPending = true;
     }
 
-    internal static unsafe void ave()
+    internal static unsafe void RunTerminator()
     {
         // Only a module that was entered has native state to tear down.
-        if (aby)
+        if (moduleInitialized)
         {
             NativeExitCallback(null);
-            aby = false;
+            moduleInitialized = false;
         }
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void awc(b.ej* self, object value)
+    internal static unsafe void HandleHolderAssign(b.ej* self, object value)
     {
         if (0L == *(long*)self)
         {

@@ -1876,7 +1876,7 @@ internal partial class Module1
         // Initialization is needed when the first source reports true and its done flag is still
         // false. It is also needed when the second source reports true, its done flag is false,
         // and the native startup state is still at its default value.
-        if ((auj() && !abw) || (auk() && !abz && __native_startup_state == default(__enative_startup_state)))
+        if ((HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeStartup() && !nativeInitialized && __native_startup_state == default(__enative_startup_state)))
         {
             result = 1;
         }
@@ -1890,7 +1890,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsInitialized()
     {
-        return aby;
+        return moduleInitialized;
     }
 
     internal static void ResetExitCallbackRegistered()
@@ -1959,18 +1959,18 @@ internal partial class Module1
         // then the C runtime is exited. The startup state is reset to its default only after
         // _cexit has run, and only if that step was pending.
         _exit_callback();
-        abw = false;
+        perProcessInitialized = false;
         // This block runs at most once per initialization, because the flag is cleared right after
         // _cexit.
-        if (aci)
+        if (cexitPending)
         {
             _cexit();
             __native_startup_state = default(__enative_startup_state);
-            aci = false;
+            cexitPending = false;
         }
         // The second done flag is cleared last. A later NeedsInitialization check then sees the
         // module as uninitialized again.
-        abz = false;
+        nativeInitialized = false;
         return 0;
     }
 
@@ -1986,11 +1986,11 @@ internal partial class Module1
             // The counter is decremented before the app exit callback runs. That way exactly one
             // caller, the one that takes it to zero, goes on to run the final teardown after its
             // own callback.
-            bool isLast = System.Threading.Interlocked.Decrement(ref aca) == 0;
+            bool isLast = System.Threading.Interlocked.Decrement(ref initializedDomainCount) == 0;
             _app_exit_callback();
             if ((byte)(isLast ? 1 : 0) != 0)
             {
-                ave();
+                RunTerminator();
             }
         }
     }
@@ -2004,11 +2004,11 @@ internal partial class Module1
             // This mirrors OnDomainUnload: decrement first, run the per-domain exit callback, then
             // do the final teardown only if this call brought the count to zero. It must balance
             // the increment made in Initialize.
-            bool isLast = System.Threading.Interlocked.Decrement(ref aca) == 0;
+            bool isLast = System.Threading.Interlocked.Decrement(ref initializedDomainCount) == 0;
             InvokeAppExitCallback();
             if (isLast)
             {
-                ave();
+                RunTerminator();
             }
         }
         catch (Exception nestedException)
@@ -2045,12 +2045,12 @@ internal partial class Module1
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref aca);
+                System.Threading.Interlocked.Increment(ref initializedDomainCount);
                 incremented = true;
             }
             // Initialization proper runs only after the counter has been raised. If it throws,
             // Cleanup undoes the increment before the error is rethrown with the stored message.
-            avb(self);
+            InitializeModule(self);
         }
         catch (Exception exception)
         {
@@ -2141,7 +2141,7 @@ internal partial class Module1
         // ran.
         if (CanInitializeManaged())
         {
-            avr();
+            RunInitializer();
             result = true;
         }
         return result;
@@ -2155,7 +2155,7 @@ internal partial class Module1
         // The terminator is guarded the same way as the initializer.
         if (CanInitializeManaged())
         {
-            ave();
+            RunTerminator();
             result = true;
         }
         return result;
@@ -2165,7 +2165,7 @@ internal partial class Module1
     internal static unsafe void HandleHolderConstruct(b.ej* self, object value)
     {
         *(long*)self = 0L;
-        awc(self, value);
+        HandleHolderAssign(self, value);
     }
 
     [System.Diagnostics.DebuggerStepThrough]

@@ -14,7 +14,7 @@ public unsafe class StartupTests
         Assert.Equal(b.Progress.State.Finished, Module1.nativeState);
         Assert.Equal(b.Progress.State.Finished, Module1.perProcessState);
         Assert.Equal(b.Progress.State.Finished, Module1.perAppDomainState);
-        Assert.Equal(1, Module1.aca);
+        Assert.Equal(1, Module1.initializedDomainCount);
         Assert.Equal(1, Module1.exitCallbackRegistered);
         Assert.Equal(__enative_startup_state.__initialized, Module1.__native_startup_state);
         Assert.NotEqual(0ul, (ulong)Module1.keyMap);
@@ -96,7 +96,7 @@ public unsafe class StartupTests
     public void NativeStartIsNeededOnlyBeforeItBegins()
     {
         Assert.False(Module1.NeedsInitialization());
-        Module1.abz = false;
+        Module1.nativeInitialized = false;
         try
         {
             Assert.False(Module1.NeedsInitialization());
@@ -105,7 +105,7 @@ public unsafe class StartupTests
         }
         finally
         {
-            Module1.abz = true;
+            Module1.nativeInitialized = true;
             Module1.__native_startup_state = __enative_startup_state.__initialized;
         }
     }
@@ -129,12 +129,12 @@ public unsafe class StartupTests
         Assert.True(Module1.IsInitialized());
         Module1.OnDomainUnload(null, EventArgs.Empty);
         Assert.False(Module1.IsInitialized());
-        Assert.Equal(0, Module1.aca);
+        Assert.Equal(0, Module1.initializedDomainCount);
         Assert.Equal(0ul, (ulong)Module1.keyMap);
         Assert.Equal(0ul, (ulong)Module1.chaspTypeInfo);
         Assert.True(Module1.NeedsInitialization());
         Module1.OnDomainUnload(null, EventArgs.Empty);
-        Assert.Equal(0, Module1.aca);
+        Assert.Equal(0, Module1.initializedDomainCount);
 
         b.LanguageSupport languageSupport;
         Module1.LanguageSupportConstruct(&languageSupport);
