@@ -65,12 +65,12 @@ internal partial class Module1
         ResetPerAppDomainState();
         ResetNativeState();
         isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
-        fixed (b.ej* domain = &currentDomain)
+        fixed (b.HandleHolder* domain = &currentDomain)
         {
             HandleHolderConstruct(domain, AppDomain.CurrentDomain);
         }
 
-        GcRootAssign((ef*)self, "The C++ module failed to load during vtable initialization.\n");
+        GcRootAssign((GcRoot*)self, "The C++ module failed to load during vtable initialization.\n");
         vtablesState = b.Progress.State.Started;
         chaspTypeInfo = TypeInfoConstruct("class Chasp");
         chaspFileTypeInfo = TypeInfoConstruct("class ChaspFile");
@@ -78,7 +78,7 @@ internal partial class Module1
         RegisterExitCallback(ref __onexit_app_domain_first, ref __onexit_app_domain_last, ref __exit_list_size_app_domain, &TypeInfoRelease);
         vtablesState = b.Progress.State.Finished;
 
-        GcRootAssign((ef*)self, "The C++ module failed to load during native initialization.\n");
+        GcRootAssign((GcRoot*)self, "The C++ module failed to load during native initialization.\n");
         nativeState = b.Progress.State.Started;
         if (NeedsInitialization())
         {
@@ -86,13 +86,13 @@ internal partial class Module1
         }
         nativeState = b.Progress.State.Finished;
 
-        GcRootAssign((ef*)self, "The C++ module failed to load during process initialization.\n");
+        GcRootAssign((GcRoot*)self, "The C++ module failed to load during process initialization.\n");
         perProcessState = b.Progress.State.Started;
         // The module has no per-process initialisers to run.
         perProcessInitialized = true;
         perProcessState = b.Progress.State.Finished;
 
-        GcRootAssign((ef*)self, "The C++ module failed to load during appdomain initialization.\n");
+        GcRootAssign((GcRoot*)self, "The C++ module failed to load during appdomain initialization.\n");
         perAppDomainState = b.Progress.State.Started;
         perAppDomainState = b.Progress.State.Finished;
 
@@ -159,7 +159,7 @@ internal partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void HandleHolderAssign(b.ej* self, object value)
+    internal static unsafe void HandleHolderAssign(b.HandleHolder* self, object value)
     {
         if (0L == *(long*)self)
         {

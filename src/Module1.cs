@@ -26,7 +26,7 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitend_app_domain;
     [FixedAddressValueType]
-    internal static b.ej currentDomain;
+    internal static b.HandleHolder currentDomain;
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("native", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
@@ -2035,7 +2035,7 @@ internal partial class Module1
         {
             // The load-failure message is stored first, so any later failure in this method can
             // report it through GcRootToString.
-            GcRootAssign((ef*)self, "The C++ module failed to load.\n");
+            GcRootAssign((GcRoot*)self, "The C++ module failed to load.\n");
             // The increment sits in an empty try with a finally. Inside a constrained region, a
             // thread abort cannot land between the increment and setting the flag. The catch
             // blocks rely on that flag to decide whether a matching decrement is owed.
@@ -2062,7 +2062,7 @@ internal partial class Module1
             }
             // This reports the failure using the message stored at the start, wrapping the caught
             // exception.
-            ThrowModuleLoadException(GcRootToString((ef*)self), exception);
+            ThrowModuleLoadException(GcRootToString((GcRoot*)self), exception);
         }
         catch
         {
@@ -2072,7 +2072,7 @@ internal partial class Module1
             }
             // A non-CLS exception has no Exception object, so null is passed as the inner
             // exception.
-            ThrowModuleLoadException(GcRootToString((ef*)self), null);
+            ThrowModuleLoadException(GcRootToString((GcRoot*)self), null);
         }
     }
 
@@ -2096,7 +2096,7 @@ internal partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe ef* GcRootConstruct(ef* self)
+    internal static unsafe GcRoot* GcRootConstruct(GcRoot* self)
     {
         // This is the same scheme as LanguageSupportConstruct: a null-target GCHandle whose
         // pointer lives in the first eight bytes. GcRootDestruct frees it.
@@ -2106,7 +2106,7 @@ internal partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void GcRootDestruct(ef* self)
+    internal static unsafe void GcRootDestruct(GcRoot* self)
     {
         IntPtr handlePointer = new IntPtr(*(long*)self);
         GCHandle handle = (GCHandle)handlePointer;
@@ -2115,7 +2115,7 @@ internal partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe ef* GcRootAssign(ef* self, string value)
+    internal static unsafe GcRoot* GcRootAssign(GcRoot* self, string value)
     {
         IntPtr handlePointer = new IntPtr(*(long*)self);
         GCHandle handle = (GCHandle)handlePointer;
@@ -2124,7 +2124,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe string GcRootToString(ef* self)
+    internal static unsafe string GcRootToString(GcRoot* self)
     {
         IntPtr handlePointer = new IntPtr(*(long*)self);
         GCHandle handle = (GCHandle)handlePointer;
@@ -2162,14 +2162,14 @@ internal partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void HandleHolderConstruct(b.ej* self, object value)
+    internal static unsafe void HandleHolderConstruct(b.HandleHolder* self, object value)
     {
         *(long*)self = 0L;
         HandleHolderAssign(self, value);
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe System.ValueType HandleHolderGet(b.ej* self)
+    internal static unsafe System.ValueType HandleHolderGet(b.HandleHolder* self)
     {
         ulong raw = (ulong)(*(long*)self);
         // A zero slot means no handle is held, so the method returns null instead of converting a

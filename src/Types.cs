@@ -24,7 +24,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Size = 40)] [NativeCppClass] internal struct _RTL_CRITICAL_SECTION { }
 [StructLayout(LayoutKind.Sequential, Size = 16)] [NativeCppClass] internal struct _EXCEPTION_POINTERS { }
 [StructLayout(LayoutKind.Sequential, Size = 1)] [NativeCppClass] internal struct _s__ThrowInfo { }
-[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct ef { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct GcRoot { }
 
 internal enum __enative_startup_state
 {
@@ -84,7 +84,7 @@ namespace b
         internal Exception NestedException { get; }
     }
 
-    [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct ej { }
+    [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct HandleHolder { }
     [StructLayout(LayoutKind.Sequential, Size = 8)] [NativeCppClass] internal struct LanguageSupport { }
 }
 

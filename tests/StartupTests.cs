@@ -19,7 +19,7 @@ public unsafe class StartupTests
         Assert.Equal(__enative_startup_state.__initialized, Module1.__native_startup_state);
         Assert.NotEqual(0ul, (ulong)Module1.keyMap);
         Assert.False(Module1.NeedsInitialization());
-        fixed (b.ej* domain = &Module1.currentDomain)
+        fixed (b.HandleHolder* domain = &Module1.currentDomain)
         {
             Assert.Same(AppDomain.CurrentDomain, ((GCHandle)Module1.HandleHolderGet(domain)).Target);
         }
