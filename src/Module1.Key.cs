@@ -52,16 +52,14 @@ internal partial class Module1
     {
         ChaspMapEntry* first = *(ChaspMapEntry**)((byte*)self + 48);
         // An index past the last slot names no entry.
-        ChaspMapEntry* result = index < (ulong)(*(ChaspMapEntry**)((byte*)self + 56) - first) ? first + index : null;
-        return result;
+        return index < (ulong)(*(ChaspMapEntry**)((byte*)self + 56) - first) ? first + index : null;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool MapImplContainsHandle(ChaspMapImpl* self, ChaspHandle* handle)
     {
         ChaspMapEntry* entry = MapEntryAt(self, *(uint*)handle);
-        bool result = entry != null && *(uint*)entry == *(uint*)((byte*)handle + 4) && *(long*)((byte*)entry + 8) != 0L;
-        return result;
+        return entry != null && *(uint*)entry == *(uint*)((byte*)handle + 4) && *(long*)((byte*)entry + 8) != 0L;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -153,8 +151,7 @@ internal partial class Module1
             // A new generation makes the handles that still name this slot stale.
             *(uint*)entry += 1u;
         }
-        bool result = index != 0u;
-        return result;
+        return index != 0u;
     }
 
     internal static unsafe ChaspImpl* MapGetKey(ChaspHandle* handle)
@@ -244,8 +241,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool BaseNotEquals(ChaspBase* self, ChaspBase* other)
     {
-        bool result = HandleNotEquals((ChaspHandle*)((byte*)self + 8), (ChaspHandle*)((byte*)other + 8));
-        return result;
+        return HandleNotEquals((ChaspHandle*)((byte*)self + 8), (ChaspHandle*)((byte*)other + 8));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -269,8 +265,7 @@ internal partial class Module1
 
     internal static unsafe uint FileGetFileId(ChaspFile* self)
     {
-        uint result = *(uint*)((byte*)self + 24);
-        return result;
+        return *(uint*)((byte*)self + 24);
     }
 
     internal static unsafe void FileSetFileId(ChaspFile* self, uint fileId)
@@ -282,38 +277,32 @@ internal partial class Module1
 
     internal static unsafe int Encrypt(Chasp* self, void* buffer, uint length)
     {
-        int result = KeyCall((ChaspBase*)self, &hasp_encrypt, buffer, length);
-        return result;
+        return KeyCall((ChaspBase*)self, &hasp_encrypt, buffer, length);
     }
 
     internal static unsafe int Decrypt(Chasp* self, void* buffer, uint length)
     {
-        int result = KeyCall((ChaspBase*)self, &hasp_decrypt, buffer, length);
-        return result;
+        return KeyCall((ChaspBase*)self, &hasp_decrypt, buffer, length);
     }
 
     internal static unsafe int LegacyEncrypt(ChaspLegacy* self, void* buffer, uint length)
     {
-        int result = KeyCall((ChaspBase*)self, &hasp_legacy_encrypt, buffer, length);
-        return result;
+        return KeyCall((ChaspBase*)self, &hasp_legacy_encrypt, buffer, length);
     }
 
     internal static unsafe int LegacyDecrypt(ChaspLegacy* self, void* buffer, uint length)
     {
-        int result = KeyCall((ChaspBase*)self, &hasp_legacy_decrypt, buffer, length);
-        return result;
+        return KeyCall((ChaspBase*)self, &hasp_legacy_decrypt, buffer, length);
     }
 
     internal static unsafe int FileRead(ChaspFile* self, byte* data, uint length)
     {
-        int result = FileCall(self, &hasp_read, data, length);
-        return result;
+        return FileCall(self, &hasp_read, data, length);
     }
 
     internal static unsafe int FileWrite(ChaspFile* self, byte* data, uint length)
     {
-        int result = FileCall(self, &hasp_write, data, length);
-        return result;
+        return FileCall(self, &hasp_write, data, length);
     }
 
     internal static unsafe int KeyCall(ChaspBase* self, delegate*<uint, void*, uint, int> call, void* buffer, uint length)
@@ -418,8 +407,7 @@ internal partial class Module1
         ChaspInfo text;
         InfoConstruct(&text);
         StringResize(info, 0ul);
-        int result = InfoCopy(GetInfoNative(pszQuery, pszFormat, vendorCode, &text), &text, info);
-        return result;
+        return InfoCopy(GetInfoNative(pszQuery, pszFormat, vendorCode, &text), &text, info);
     }
 
     internal static unsafe int Detach(sbyte* pszAction, sbyte* pszScope, void* vendorCode, sbyte* pszRecipient, std.v* v2c)
@@ -427,8 +415,7 @@ internal partial class Module1
         ChaspInfo text;
         InfoConstruct(&text);
         StringResize(v2c, 0ul);
-        int result = InfoCopy(DetachNative(pszAction, pszScope, vendorCode, pszRecipient, &text), &text, v2c);
-        return result;
+        return InfoCopy(DetachNative(pszAction, pszScope, vendorCode, pszRecipient, &text), &text, v2c);
     }
 
     internal static unsafe int Update(sbyte* pszUpdate, std.v* acknowledge)
@@ -436,8 +423,7 @@ internal partial class Module1
         ChaspInfo text;
         InfoConstruct(&text);
         StringResize(acknowledge, 0ul);
-        int result = InfoCopy(UpdateNative(pszUpdate, &text), &text, acknowledge);
-        return result;
+        return InfoCopy(UpdateNative(pszUpdate, &text), &text, acknowledge);
     }
 
     internal static unsafe int InfoCopy(int status, ChaspInfo* text, std.v* output)
@@ -478,19 +464,16 @@ internal partial class Module1
 
     internal static unsafe uint VersionMinor(ChaspVersion* self)
     {
-        uint result = *(uint*)((byte*)self + 4);
-        return result;
+        return *(uint*)((byte*)self + 4);
     }
 
     internal static unsafe uint VersionServer(ChaspVersion* self)
     {
-        uint result = *(uint*)((byte*)self + 8);
-        return result;
+        return *(uint*)((byte*)self + 8);
     }
 
     internal static unsafe uint VersionBuild(ChaspVersion* self)
     {
-        uint result = *(uint*)((byte*)self + 12);
-        return result;
+        return *(uint*)((byte*)self + 12);
     }
 }

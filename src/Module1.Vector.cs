@@ -6,14 +6,12 @@ internal partial class Module1
 {
     internal static unsafe ulong VectorSize(std.co* self)
     {
-        ulong result = (ulong)(*(byte**)((byte*)self + 16) - *(byte**)((byte*)self + 8));
-        return result;
+        return (ulong)(*(byte**)((byte*)self + 16) - *(byte**)((byte*)self + 8));
     }
 
     internal static unsafe byte* VectorAt(std.co* self, ulong _Pos)
     {
-        byte* result = *(byte**)((byte*)self + 8) + _Pos;
-        return result;
+        return *(byte**)((byte*)self + 8) + _Pos;
     }
 
     internal static unsafe void VectorFreeStorage(std.co* self)
@@ -37,8 +35,7 @@ internal partial class Module1
 
     internal static unsafe byte* AllocateBytes(ulong _Count, long hint)
     {
-        byte* result = (byte*)@new(_Count);
-        return result;
+        return (byte*)@new(_Count);
     }
 
     internal static unsafe void FillN(byte* _First, ulong _Count, byte* _Val)
@@ -87,8 +84,7 @@ internal partial class Module1
         // Storage grows by half again, unless that passes the allocator's maximum, and never below
         // what is needed.
         ulong grown = maxSize - capacity / 2ul < capacity ? 0ul : capacity + capacity / 2ul;
-        ulong result = grown < needed ? needed : grown;
-        return result;
+        return grown < needed ? needed : grown;
     }
 
     internal static unsafe std.cu* BackInserterConstruct(std.cu* self, std.co* _Cont)
@@ -108,8 +104,7 @@ internal partial class Module1
 
     internal static unsafe long ConstIteratorDifference(std.cz* self, std.cz* _Right)
     {
-        long result = *(byte**)((byte*)self + 8) - *(byte**)((byte*)_Right + 8);
-        return result;
+        return *(byte**)((byte*)self + 8) - *(byte**)((byte*)_Right + 8);
     }
 
     internal static unsafe std.cz* ConstIteratorAdvance(std.cz* self, long _Off)
@@ -120,8 +115,7 @@ internal partial class Module1
 
     internal static unsafe byte* ConstIteratorDereference(std.cz* self)
     {
-        byte* result = *(byte**)((byte*)self + 8);
-        return result;
+        return *(byte**)((byte*)self + 8);
     }
 
     internal static unsafe std.cz* ConstIteratorIncrement(std.cz* self)
@@ -133,14 +127,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ConstIteratorEquals(std.cz* self, std.cz* _Right)
     {
-        bool result = ConstIteratorDereference(self) == ConstIteratorDereference(_Right);
-        return result;
+        return ConstIteratorDereference(self) == ConstIteratorDereference(_Right);
     }
 
     internal static unsafe byte* VectorIteratorPointer(std.cw* _It)
     {
-        byte* result = ConstIteratorDereference((std.cz*)_It);
-        return result;
+        return ConstIteratorDereference((std.cz*)_It);
     }
 
     internal static unsafe byte* UninitCopy(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
@@ -148,47 +140,40 @@ internal partial class Module1
         ulong count = (ulong)(_Last - _First);
         // The destination is raw storage sized for the range.
         memmove_s(_Dest, count, _First, count);
-        byte* result = _Dest + count;
-        return result;
+        return _Dest + count;
     }
 
     internal static unsafe byte* UninitMove(byte* _First, byte* _Last, byte* _Dest, std.cp* _Al)
     {
         // Bytes are moved by copying them.
-        byte* result = UninitCopy(_First, _Last, _Dest, _Al);
-        return result;
+        return UninitCopy(_First, _Last, _Dest, _Al);
     }
 
     internal static unsafe byte* UninitCopy(std.cw _First, std.cw _Last, byte* _Dest, std.cp* _Al)
     {
-        byte* result = UninitCopy(VectorIteratorPointer(&_First), VectorIteratorPointer(&_Last), _Dest, _Al);
-        return result;
+        return UninitCopy(VectorIteratorPointer(&_First), VectorIteratorPointer(&_Last), _Dest, _Al);
     }
 
     internal static unsafe sbyte* StringIteratorPointer(std.cv* _It)
     {
-        sbyte* result = *(sbyte**)((byte*)_It + 8);
-        return result;
+        return *(sbyte**)((byte*)_It + 8);
     }
 
     internal static unsafe sbyte* StringIteratorPointer(std.dp* _It)
     {
-        sbyte* result = *(sbyte**)((byte*)_It + 8);
-        return result;
+        return *(sbyte**)((byte*)_It + 8);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StringIteratorEquals(std.cv* self, std.cv* _Right)
     {
-        bool result = StringIteratorPointer(self) == StringIteratorPointer(_Right);
-        return result;
+        return StringIteratorPointer(self) == StringIteratorPointer(_Right);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool StringIteratorLess(std.cv* self, std.cv* _Right)
     {
-        bool result = StringIteratorPointer(self) < StringIteratorPointer(_Right);
-        return result;
+        return StringIteratorPointer(self) < StringIteratorPointer(_Right);
     }
 
     internal static unsafe void EntryVectorFreeStorage(std.dw* self)
@@ -214,8 +199,7 @@ internal partial class Module1
 
     internal static unsafe ChaspMapEntry* AllocateEntries(ulong _Count, long hint)
     {
-        ChaspMapEntry* result = (ChaspMapEntry*)@new(_Count * (ulong)sizeof(ChaspMapEntry));
-        return result;
+        return (ChaspMapEntry*)@new(_Count * (ulong)sizeof(ChaspMapEntry));
     }
 
     internal static unsafe std.dx* EntryConstIteratorConstruct(std.dx* self, ChaspMapEntry* _Ptr, std._Container_base* _Pvector)
@@ -228,8 +212,7 @@ internal partial class Module1
 
     internal static unsafe ChaspMapEntry* EntryConstIteratorDereference(std.dx* self)
     {
-        ChaspMapEntry* result = *(ChaspMapEntry**)((byte*)self + 8);
-        return result;
+        return *(ChaspMapEntry**)((byte*)self + 8);
     }
 
     internal static unsafe std.dx* EntryConstIteratorIncrement(std.dx* self)
@@ -240,8 +223,7 @@ internal partial class Module1
 
     internal static unsafe long EntryConstIteratorDifference(std.dx* self, std.dx* _Right)
     {
-        long result = EntryConstIteratorDereference(self) - EntryConstIteratorDereference(_Right);
-        return result;
+        return EntryConstIteratorDereference(self) - EntryConstIteratorDereference(_Right);
     }
 
     internal static unsafe std.dx* EntryConstIteratorAdvance(std.dx* self, long _Off)
@@ -253,14 +235,12 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool EntryConstIteratorEquals(std.dx* self, std.dx* _Right)
     {
-        bool result = EntryConstIteratorDereference(self) == EntryConstIteratorDereference(_Right);
-        return result;
+        return EntryConstIteratorDereference(self) == EntryConstIteratorDereference(_Right);
     }
 
     internal static unsafe ChaspMapEntry* EntryIteratorPointer(std.dv* _It)
     {
-        ChaspMapEntry* result = EntryConstIteratorDereference((std.dx*)_It);
-        return result;
+        return EntryConstIteratorDereference((std.dx*)_It);
     }
 
     internal static unsafe void ConstructEntry(ChaspMapEntry* _Ptr, ChaspMapEntry* _Val)
@@ -281,8 +261,7 @@ internal partial class Module1
     internal static unsafe ChaspMapEntry* UninitializedMove(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
     {
         std._Range_checked_iterator_tag rangeTag;
-        ChaspMapEntry* result = UninitMove(_First, _Last, _Dest, _Al, MoveCategory(&_Dest), rangeTag);
-        return result;
+        return UninitMove(_First, _Last, _Dest, _Al, MoveCategory(&_Dest), rangeTag);
     }
 
     internal static unsafe ChaspMapEntry* UninitMove(ChaspMapEntry* _First, ChaspMapEntry* _Last, ChaspMapEntry* _Dest, std.dy* _Al)
