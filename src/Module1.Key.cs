@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using Aladdin.HASP;
 
 // The key map, the key objects and the queries of the key runtime.
 // ChaspMapImpl: +0 critical section, +40 entry vector. ChaspMapEntry: +0 generation, +8 key.
@@ -353,16 +354,16 @@ internal partial class Module1
         ChaspImpl* key = MapGetKey((ChaspHandle*)((byte*)self + 8));
         if (key == null)
         {
-            status = 500;
+            status = (int)HaspStatus.NoKeyObject;
         }
         else if (*((byte*)key + 8) == 0)
         {
-            status = 503;
+            status = (int)HaspStatus.NotLoggedIn;
         }
         else
         {
             *login = *(uint*)key;
-            status = 0;
+            status = (int)HaspStatus.Success;
         }
         return status;
     }
@@ -377,11 +378,11 @@ internal partial class Module1
             ChaspImpl* key = MapGetKey((ChaspHandle*)((byte*)self + 8));
             if (key == null)
             {
-                status = 500;
+                status = (int)HaspStatus.NoKeyObject;
             }
             else if (*((byte*)key + 8) != 0)
             {
-                status = 502;
+                status = (int)HaspStatus.AlreadyLoggedIn;
             }
             else
             {
@@ -447,7 +448,7 @@ internal partial class Module1
         }
         else
         {
-            status = 501;
+            status = (int)HaspStatus.InvalidParameter;
         }
         return status;
     }
